@@ -415,7 +415,7 @@ namespace CYBERA
                             ParameterArray[tmpIdx].parData.Unit = akfParSet.unit;
                             ParameterArray[tmpIdx].parPD16_32.help = akfParSet.help;
                             ParameterArray[tmpIdx].parPD16_32.position = akfParSet.position;
-                            ParameterArray[tmpIdx].parPD16_32.mode = akfData.GetProperties((ushort)akfListEntry.parAdr, (ushort)PD16AKF.AkfParPropFlag.F8) ? PD16Protocol.PD16.MODE_32BIT_HI : PD16Protocol.PD16.MODE_16BIT;
+                            ParameterArray[tmpIdx].parPD16_32.mode = akfData.GetProperties((ushort)akfListEntry.parAdr, (ushort)PD16AKF.AKF_FLAG.BIT32) ? PD16Protocol.PD16.MODE_32BIT_HI : PD16Protocol.PD16.MODE_16BIT;
                             ParameterArray[tmpIdx].parPD16_32.akfFlags = akfParSet.flags;
                             ParameterArray[tmpIdx].viewPermission = true;
                             ParameterArray[tmpIdx].parData.DataType = akfParSet.dataType;
@@ -822,7 +822,7 @@ namespace CYBERA
 
             int rowIndex = ParamTable[Para.grpSelectionIdx].RowCount - 1;
 
-            Para.parPD16_32.saveToAPF = ((Para.parPD16_32.akfFlags & PD16AKF.AkfParPropFlag.F512) != 0);
+            Para.parPD16_32.saveToAPF = ((Para.parPD16_32.akfFlags & PD16AKF.AKF_FLAG.SAVE) != 0);
 
             if (Form_UserSetting.UserLevel() == 0)
             {
@@ -830,23 +830,23 @@ namespace CYBERA
             }
             else
             {
-                Para.writePermission = !((Para.parPD16_32.akfFlags & PD16AKF.AkfParPropFlag.F1) == PD16AKF.AkfParPropFlag.F1);
+                Para.writePermission = !((Para.parPD16_32.akfFlags & PD16AKF.AKF_FLAG.READ_ONLY) == PD16AKF.AKF_FLAG.READ_ONLY);
             }
 
-            if ((Para.parPD16_32.akfFlags & PD16AKF.AkfParPropFlag.F1024) != 0)
+            if ((Para.parPD16_32.akfFlags & PD16AKF.AKF_FLAG.FAILURE) != 0)
             {
                 Para.viewPermission = false;
                 failureList.Add(Para.parPD16_32.position, Para);
-                cycList.Add(new CycList(Para.parData.ParAddr, Para.parData.ParIdx, (((Para.parPD16_32.akfFlags & PD16AKF.AkfParPropFlag.F8) == 0)
+                cycList.Add(new CycList(Para.parData.ParAddr, Para.parData.ParIdx, (((Para.parPD16_32.akfFlags & PD16AKF.AKF_FLAG.BIT32) == 0)
                     ? PD16Protocol.PD16.MODE_16BIT : PD16Protocol.PD16.MODE_32BIT_HI)));
                 Serilog.Log.Debug("add cyc fail param={0}", Para.parData.ParAddr);
             }
-            else if ((Para.parPD16_32.akfFlags & PD16AKF.AkfParPropFlag.F256) != 0)
+            else if ((Para.parPD16_32.akfFlags & PD16AKF.AKF_FLAG.MEASURE) != 0)
             {
                 Para.CyclicUpdate = true;
                 Para.viewPermission = Para.writePermission;
                 watchList.Add(Para.parPD16_32.position, Para);
-                cycList.Add(new CycList(Para.parData.ParAddr, Para.parData.ParIdx, (((Para.parPD16_32.akfFlags & PD16AKF.AkfParPropFlag.F8) == 0)
+                cycList.Add(new CycList(Para.parData.ParAddr, Para.parData.ParIdx, (((Para.parPD16_32.akfFlags & PD16AKF.AKF_FLAG.BIT32) == 0)
                     ? PD16Protocol.PD16.MODE_16BIT : PD16Protocol.PD16.MODE_32BIT_HI)));
                 Serilog.Log.Debug("add cyc watch param={0}", Para.parData.ParAddr);
             }
@@ -1022,9 +1022,9 @@ namespace CYBERA
             long valueLong = 0;
             TipText = clientToolTip.GetToolTip(e.AssociatedControl);
             TipText = TipText.Substring(0, TipText.LastIndexOf(":") + 1);
-            if ((ParameterArray[(int)clientToolTip.Tag].parPD16_32.akfFlags & PD16AKF.AkfParPropFlag.F16) != 0)
+            if ((ParameterArray[(int)clientToolTip.Tag].parPD16_32.akfFlags & PD16AKF.AKF_FLAG.SIGNED) != 0)
             {
-                if ((ParameterArray[(int)clientToolTip.Tag].parPD16_32.akfFlags & PD16AKF.AkfParPropFlag.F8) != 0)
+                if ((ParameterArray[(int)clientToolTip.Tag].parPD16_32.akfFlags & PD16AKF.AKF_FLAG.BIT32) != 0)
                 {
                     valueLong = (int)(ParameterArray[(int)clientToolTip.Tag].parPD16_32.digits);
                 }
@@ -1118,7 +1118,7 @@ namespace CYBERA
                     pd16Write.parIdx = Para.parData.ParIdx;
                     pd16Write.parAdr = (ushort)Para.parData.ParAddr;
                     pd16Write.parValue = paraValue;
-                    pd16Write.mode = akfData.GetProperties((ushort)pd16Write.parAdr, (ushort)PD16AKF.AkfParPropFlag.F8)
+                    pd16Write.mode = akfData.GetProperties((ushort)pd16Write.parAdr, (ushort)PD16AKF.AKF_FLAG.BIT32)
                         ? PD16Protocol.PD16.MODE_32BIT_HI : PD16Protocol.PD16.MODE_16BIT;
                     break;
                 case DType.I32:
@@ -1126,7 +1126,7 @@ namespace CYBERA
                     pd16Write.parIdx = Para.parData.ParIdx;
                     pd16Write.parAdr = (ushort)Para.parData.ParAddr;
                     pd16Write.parValue = paraValue;
-                    pd16Write.mode = akfData.GetProperties((ushort)pd16Write.parAdr, (ushort)PD16AKF.AkfParPropFlag.F8)
+                    pd16Write.mode = akfData.GetProperties((ushort)pd16Write.parAdr, (ushort)PD16AKF.AKF_FLAG.BIT32)
                         ? PD16Protocol.PD16.MODE_32BIT_HI : PD16Protocol.PD16.MODE_16BIT;
                     break;
                 case DType.F32:
@@ -1134,14 +1134,14 @@ namespace CYBERA
                     pd16Write.parIdx = Para.parData.ParIdx;
                     pd16Write.parAdr = (ushort)Para.parData.ParAddr;
                     pd16Write.parValue = paraValue;
-                    pd16Write.mode = akfData.GetProperties((ushort)pd16Write.parAdr, (ushort)PD16AKF.AkfParPropFlag.F8)
+                    pd16Write.mode = akfData.GetProperties((ushort)pd16Write.parAdr, (ushort)PD16AKF.AKF_FLAG.BIT32)
                         ? PD16Protocol.PD16.MODE_32BIT_HI : PD16Protocol.PD16.MODE_16BIT;
                     break;
                 case DType.Enum:
                     pd16Write.parIdx = Para.parData.ParIdx;
                     pd16Write.parAdr = (ushort)Para.parData.ParAddr;
                     pd16Write.parValue = Para.parData.ValueEnum;
-                    pd16Write.mode = akfData.GetProperties((ushort)pd16Write.parAdr, (ushort)PD16AKF.AkfParPropFlag.F8)
+                    pd16Write.mode = akfData.GetProperties((ushort)pd16Write.parAdr, (ushort)PD16AKF.AKF_FLAG.BIT32)
                         ? PD16Protocol.PD16.MODE_32BIT_HI : PD16Protocol.PD16.MODE_16BIT;
                     break;
                 case DType.String:

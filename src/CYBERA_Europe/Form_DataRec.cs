@@ -943,7 +943,7 @@ namespace CYBERA
 				sharedData.stopSamplingByDevice = true;
 			}
 
-			sharedData.sampleCount = (int)sampleCount;
+			sharedData.sampleCount = (ushort)sampleCount;
 			sharedData.newData = true;
 		}
 

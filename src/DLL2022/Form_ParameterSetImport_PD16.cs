@@ -391,7 +391,7 @@ namespace CYBERA
                 return;
             }
 
-            if (settings.UserLevel < UserLevel.OEM_Setting)
+            if (settings.UserLevel < USERLEVEL_E.UL_PRODUCTION)
             {
                 parameterSelectionMode = 0;
             }

@@ -1,4 +1,3 @@
-using CYBERA.Components;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -309,7 +308,7 @@ namespace CYBERA
 
             if (btnOpUnitWindow == null && ((deviceInfo.state & 0x0400) == 0x0400)
                 //main window add bit in ConvertListBoMToDeviceList
-                && ((int)settings.UserLevel >= (int)LoginLevel.Admin))
+                && ((int)settings.UserLevel >= (int)USERLEVEL_E.UL_PRODUCTION))
             {
                 btnOpUnitWindow = new Button();
                 btnOpUnitWindow.Dock = DockStyle.Fill;
@@ -348,7 +347,7 @@ namespace CYBERA
 
             if (deviceInfo.akf != uint.MaxValue)
             {
-                btnImportParameter.Visible = ((int)settings.UserLevel >= (int)LoginLevel.Admin);
+                btnImportParameter.Visible = ((int)settings.UserLevel >= (int)USERLEVEL_E.UL_PRODUCTION);
                 btnExportParameter.Visible = true;
             }
         }
@@ -554,7 +553,7 @@ namespace CYBERA
                                                         kvp.Value.dataType, kvp.Value.permission, (kvp.Value.flags & 0x0100) == 0x0100));
                                 }
                                 /* skip not supported or hidden parameters */
-                                else if (kvp.Value.permission != PD32MCG.MCG_PERMISSION.HIDDEN)
+                                else if (kvp.Value.permission != PD32MCG.MCG_PERMISSION.NO_VIEW)
                                 {
                                     mcgList.Add(kvp.Key, new McgList(kvp.Value.parMod, kvp.Value.parAdr, kvp.Value.name,
                                                         kvp.Value.dataType, kvp.Value.permission, (kvp.Value.flags & 0x0100) == 0x0100));
@@ -989,7 +988,7 @@ namespace CYBERA
                         ParameterArray[jdx].parPD16_32.parMod = paraSettings.parMod;
                         ParameterArray[jdx].parPD16_32.id = paraSettings.parId;
 
-                        ParameterArray[jdx].viewPermission = paraSettings.permission != PD32MCG.MCG_PERMISSION.HIDDEN;
+                        ParameterArray[jdx].viewPermission = paraSettings.permission != PD32MCG.MCG_PERMISSION.NO_VIEW;
                         ParameterArray[jdx].writePermission = (paraSettings.permission == PD32MCG.MCG_PERMISSION.WRITE);
 
                         ParameterArray[jdx].parData.DataType = paraSettings.dataType;
@@ -1268,7 +1267,7 @@ namespace CYBERA
 
             Para.parPD16_32.saveToAPF = ((Para.parPD16_32.akfFlags & 0x0200) != 0);
 
-            if (Form_UserSetting.UserLevel() == LoginLevel.Witness)
+            if (Form_UserSetting.UserLevel() == USERLEVEL_E.UL_READONLY)
             {
                 Para.writePermission = false;
             }

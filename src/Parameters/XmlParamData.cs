@@ -20,6 +20,13 @@ namespace CYBERA
         public string serialNumbers;
         public DateTime validUntil;
         public uint loadMode;              //#~ Block=0 , Selectable=1
+        public string akfFileName;            //#~ PD16 APF header
+        public string apfFileName;
+        public string apfdeviceName;
+        public int apfdeviceId;
+        public int apfFileId;
+        public int apfChksum;
+        public string apfInfoText;
         public const int PARAMETER_SET_BLOCK      = 0;
         public const int PARAMETER_SET_SELECTABLE = 1;
         public List<string> EnumStrings = new List<string>();

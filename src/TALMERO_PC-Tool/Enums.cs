@@ -80,7 +80,9 @@ namespace CYBERA
     PD16_BTL = 6,
     PD16_FREESCALE = 7,
     PD32 = 8,
-    RAW = 9
+    RAW = 9,
+    PD16E = 10,
+    PD15E = 11
   }
 
   public enum ParamType
@@ -157,5 +159,38 @@ namespace CYBERA
   {
     MODE_APP = 0,
     MODE_BTL
+  }
+
+  // results of the TalmeroProtocol Recv*/Read* calls
+  public static class MSG_RESULT
+  {
+    public const int MSG_OK = TalmeroProtocol.RX_OK;
+    public const int MSG_NEXTPART = TalmeroProtocol.RX_NEXT_SECT;
+    public const int MSG_TIMEOUT = TalmeroProtocol.RX_NULL;
+    public const int MSG_COM_CLOSED = TalmeroProtocol.RX_ERROR;
+  }
+
+  public static class ProtocolVersion
+  {
+    public const int MAJOR = TalmeroProtocol.PROTOCOL_V_MAJ;
+    public const int MINOR = TalmeroProtocol.PROTOCOL_V_MIN;
+  }
+
+  // APF access rights: two bits per user level (bit 2*level = view, bit 2*level+1 = write)
+  public enum EAccessRights
+  {
+    noAccess = (int)ACCESS_RIGHTS.HIDE,
+    readAll = (int)ACCESS_RIGHTS.VIEW,
+    writeAll = (int)ACCESS_RIGHTS.WRITE & ~(int)ACCESS_RIGHTS.VIEW,
+    readLevel1 = 1 << (2 * (int)USERLEVEL_E.UL_BASIC),
+    writeLevel1 = 1 << (2 * (int)USERLEVEL_E.UL_BASIC + 1)
+  }
+
+  // AKF parameter flags used by the APF files
+  public enum AkfFlags
+  {
+    invisible = PD16AKF.AKF_FLAG.ADMIN,
+    change_and_save = PD16AKF.AKF_FLAG.SAVE,
+    invisible_for_user = PD16AKF.AKF_FLAG.SPECIAL
   }
 }

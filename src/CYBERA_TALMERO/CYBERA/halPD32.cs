@@ -968,6 +968,14 @@ namespace CYBERA
             return 0;
         }
 
+        public enum RECV_RESULT
+        {
+            ERROR = -1,
+            NO_MSG = 0,
+            OK = 1,
+            TIMEOUT = 2
+        }
+
         public class PD32Data
         {
             public bool request;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PD16Protocol;
 
 namespace CYBERA
 {

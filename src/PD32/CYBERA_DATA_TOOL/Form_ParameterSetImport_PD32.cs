@@ -369,7 +369,7 @@ namespace CYBERA
 
             string toolTipText = this.selectedFile + "\n";
 
-            if (settings.UserLevel < Levels.admin)
+            if (settings.UserLevel < USERLEVEL_E.UL_PRODUCTION)
             {
                 this.parameterSelectionMode = 0;
                 toolTipText += "Mode: Block Selection";

@@ -1,4 +1,3 @@
-using CYBERA.Properties;
 using Serilog;
 using System;
 using System.Collections.Generic;
@@ -270,13 +269,13 @@ namespace CYBERA
             opUnitTimer.Enabled = true;
             opUnitTimer.Interval = (int)numericUpDownCyclicTime.Value;
 
-            button_SetCheckDate.Visible = (((int)settings.UserLevel) >= (int)MainForm.UserLevel.dev) ? true : false;
-            button_SetCheckTime.Visible = (((int)settings.UserLevel) >= (int)MainForm.UserLevel.dev) ? true : false;
+            button_SetCheckDate.Visible = (((int)settings.UserLevel) >= (int)USERLEVEL_E.UL_DEVELOPER) ? true : false;
+            button_SetCheckTime.Visible = (((int)settings.UserLevel) >= (int)USERLEVEL_E.UL_DEVELOPER) ? true : false;
 
             checkBox_CyclicRequest.Text = CHKBOX_CYC_REQ_START;
             checkBox_CyclicRequest.Checked = true;
-            checkBox_CyclicRequest.Visible = (((int)settings.UserLevel) >= (int)MainForm.UserLevel.dev) ? true : false;
-            button_RequestType.Visible = (((int)settings.UserLevel) >= (int)MainForm.UserLevel.dev) ? true : false;
+            checkBox_CyclicRequest.Visible = (((int)settings.UserLevel) >= (int)USERLEVEL_E.UL_DEVELOPER) ? true : false;
+            button_RequestType.Visible = (((int)settings.UserLevel) >= (int)USERLEVEL_E.UL_DEVELOPER) ? true : false;
         }
 
         public string WindowName()
@@ -474,7 +473,7 @@ namespace CYBERA
                             }
                             break;
                         case PD32Protocol.RequestType.RT_ReadDigitalTypePlate:
-                            if((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_None) ||
+                            if((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_NONE) ||
                                 (opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_ComponentType))
                             {
                                 if (pd32Ifc.OpUnitType2String.ContainsKey((PD32Protocol.OperationUnitType)(int)opUnitData.dtpfData[1]))
@@ -486,36 +485,36 @@ namespace CYBERA
                                     this.labelDTPF_CompType.Text = "Unknown Operation Unit: " + opUnitData.dtpfData[1].ToString();
                                 }
                             }
-                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_None) ||
+                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_NONE) ||
                                 (opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_ComponentSerial))
                             {
                                 this.labelDTPF_CompSerial.Text = opUnitData.dtpfData[2].ToString();
                             }
 
-                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_None) ||
+                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_NONE) ||
                                 (opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_HardwareVersion))
                             {
                                 this.labelDTPF_HwVersion.Text = opUnitData.dtpfData[3].ToString();
                             }
 
-                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_None) ||
+                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_NONE) ||
                                 (opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_FirmwareVersion))
                             {
                                 this.labelDTPF_FwVersion.Text = opUnitData.dtpfData[4].ToString();
                             }
-                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_None) ||
+                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_NONE) ||
                                 (opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_BootloaderVersion))
                             {
                                 this.labelDTPF_BtlVersion.Text = opUnitData.dtpfData[5].ToString();
                             }
 
-                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_None) ||
+                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_NONE) ||
                                 (opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_CheckDate))
                             {
                                 this.labelDTPF_CheckDate.Text = opUnitData.dtpfData[6].ToString();
                             }
 
-                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_None) ||
+                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_NONE) ||
                                 (opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_CheckTime))
                             {
                                 this.labelDTPF_CheckTime.Text = opUnitData.dtpfData[7].ToString();
@@ -537,7 +536,7 @@ namespace CYBERA
             {
                 if ((comPort == deviceComPort) && /* check for correct com-port only */
                     (msgData.pd32.busAdr == deviceAddress) && /* check for correct device address only */
-                    ((msgData.pd32.service & 0x0F) == ((int)PD32Protocol.Service.TALMERO_OPERATION_UNIT + 4))) /* check for correct service */
+                    ((msgData.pd32.service & 0x0F) == PD32Protocol.SERVICE.SERVICE_RS485_OU)) /* check for correct service */
                 {
                     rxMsg.Enqueue(msgData);
                 }

@@ -19,7 +19,7 @@ namespace CYBERA
             var config = new LoggerConfiguration();
 
             if(!set.CYBERA_DEV_String.Contains("loglevel"))
-                if(set.UserLevel < UserLevel.Admin)
+                if(set.UserLevel < USERLEVEL_E.UL_PRODUCTION)
                     if(set.LogLevel > LOGLEVEL.INFORMATION)
                         set.LogLevel = LOGLEVEL.INFORMATION;
 

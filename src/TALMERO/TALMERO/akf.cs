@@ -101,7 +101,7 @@ namespace CYBERA
         {
             string akfDir;
             var actUserLevel = Settings.Instance.UserLevel;
-            if (actUserLevel >= UserLevel.Admin)
+            if (actUserLevel >= USERLEVEL_E.UL_PRODUCTION)
             {
                 akfDir = RES_AKF_NAMESPACE + "ADMIN" + ".";
             }

@@ -124,7 +124,7 @@ namespace CYBERA
 
             string resMcgAssembly = RES_MCG_NAMESPACE;
 
-            if (settings.UserLevel >= USERLEVEL_E.UL_ADMIN)
+            if (settings.UserLevel >= USERLEVEL_E.UL_PRODUCTION)
                 fileMask = string.Format("{0}??a.mcg", (mcgId / 100).ToString("D8"));
             else
                 fileMask = string.Format("{0}??u.mcg", (mcgId / 100).ToString("D8"));

@@ -1,4 +1,3 @@
-using CYBERA.Common.comMgr;
 using Serilog;
 using System;
 using System.Collections.Generic;
@@ -1050,8 +1049,8 @@ namespace CYBERA
                     string devInfo;
                     byte devState;
 
-                    int recvResult = talmeroProtocol.ReadDeviceInfo(port, adr, out devState, out devInfo, GetRxMsg);
-                    switch (recvResult)
+                    int infoResult = talmeroProtocol.ReadDeviceInfo(port, adr, out devState, out devInfo, GetRxMsg);
+                    switch (infoResult)
                     {
                         case 1:
                             Log.Information(string.Format("TALMERO Info: {0},{1},{2}", port, adr, devInfo));
@@ -1079,8 +1078,8 @@ namespace CYBERA
                     break;
 
                 case StmState.TalmeroDeviceKeyValueResponse:
-                    recvResult = talmeroProtocol.ReadDeviceInfo(port, adr, out devState, out devInfo, GetRxMsg);
-                    switch (recvResult)
+                    infoResult = talmeroProtocol.ReadDeviceInfo(port, adr, out devState, out devInfo, GetRxMsg);
+                    switch (infoResult)
                     {
                         case 3:
                             State = StmState.TalmeroDeviceKeyValueRequest;

@@ -321,7 +321,7 @@ namespace CYBERA
             {
                 par.Value.parData[side] = new ParameterImportData();
 
-                if ((par.Value.parData[0].dataType == DType.NULL) && (par.Value.parData[1].dataType == DType.NULL))
+                if ((par.Value.parData[0].dataType == DType.UNDEFINED) && (par.Value.parData[1].dataType == DType.UNDEFINED))
                 {
                     delList.Add(par.Key);
                 }

@@ -262,9 +262,9 @@ namespace CYBERA
             parDefaultCount = 0;
             for (int i = 0; i < xmlParamData.parSet.Count(); i++)
             {
-                if ((xmlParamData.parSet[i].ControlElement != CONTROL.Undefined) &&
+                if ((xmlParamData.parSet[i].ControlElement != CElement.UNDEFINED) &&
                     (xmlParamData.parSet[i].DataType != DType.GroupHeadline) &&
-                     (xmlParamData.parSet[i].DataType != DType.Undefined) &&
+                     (xmlParamData.parSet[i].DataType != DType.UNDEFINED) &&
                     xmlParamData.parSet[i].DefaultImport)
                 {
                     parDefaultCount++;
@@ -512,9 +512,9 @@ namespace CYBERA
 
             while (this.parWrIdx < this.xmlParamData.parSet.Count())
             {
-                if (((this.xmlParamData.parSet[this.parWrIdx].ControlElement != CONTROL.Undefined) &&
+                if (((this.xmlParamData.parSet[this.parWrIdx].ControlElement != CElement.UNDEFINED) &&
                      (this.xmlParamData.parSet[this.parWrIdx].DataType != DType.GroupHeadline) &&
-                     (this.xmlParamData.parSet[this.parWrIdx].DataType != DType.Undefined) &&
+                     (this.xmlParamData.parSet[this.parWrIdx].DataType != DType.UNDEFINED) &&
                      (this.xmlParamData.parSet[this.parWrIdx].DefaultImport) ||
                      (this.factParList.Contains(this.xmlParamData.parSet[this.parWrIdx].ParAddr))))
                 {

@@ -411,7 +411,7 @@ namespace CYBERA
                 TalmeroMessageBox.Show("Parameterset does not match the device", "Import Parameter Set", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;
             }
-            if ((int)settings.UserLevel < (int)UserLevel.QMU)
+            if ((int)settings.UserLevel < (int)USERLEVEL_E.UL_PRODUCTION)
             {
                 parameterSelectionMode = 0;
             }
