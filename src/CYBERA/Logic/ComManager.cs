@@ -254,6 +254,10 @@ namespace CYBERA
                         e.serialPort.DataReceived += new SerialDataReceivedEventHandler(DataReceived);             // data received handler
                     }
                     comPortDict.Add(portName, e);
+                    if (receiveHandler != null && Type.GetType("Mono.Runtime") != null)   // Mono never raises DataReceived: poll the port while it is ours
+                    {
+                        new Thread(() => { while (comPortDict.TryGetValue(portName, out ComPortEntry c) && c == e) { try { if (newPort.IsOpen && newPort.BytesToRead > 0) DataReceived(newPort, null); } catch { } Thread.Sleep(2); } }) { IsBackground = true, Name = "RxPoll " + portName }.Start();
+                    }
                     port_open = true;
                 }
                 else    // port not open (locked by someone else ?)

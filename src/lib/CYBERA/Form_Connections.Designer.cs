@@ -29,6 +29,10 @@ namespace CYBERA
             this.toolStripStatusLabel = new System.Windows.Forms.ToolStripStatusLabel();
             this.timerProgress = new System.Windows.Forms.Timer(this.components);
             this.button_Disconnect = new System.Windows.Forms.Button();
+            this.flowLayoutPanel_Protocols = new System.Windows.Forms.FlowLayoutPanel();
+            this.checkBoxProtTalmero = new System.Windows.Forms.CheckBox();
+            this.checkBoxProtPD16 = new System.Windows.Forms.CheckBox();
+            this.checkBoxProtPD32 = new System.Windows.Forms.CheckBox();
             this.tableLayoutPanel_Connections.SuspendLayout();
             this.statusStrip.SuspendLayout();
             this.SuspendLayout();
@@ -80,18 +84,48 @@ namespace CYBERA
             this.tableLayoutPanel_Connections.Controls.Add(this.progressBar_BusScan, 2, 1);
             this.tableLayoutPanel_Connections.Controls.Add(this.ReloadDeviceListButton, 1, 0);
             this.tableLayoutPanel_Connections.Controls.Add(this.lblInfo, 2, 0);
-            this.tableLayoutPanel_Connections.Controls.Add(this.deviceListPanel, 0, 2);
+            this.tableLayoutPanel_Connections.Controls.Add(this.deviceListPanel, 0, 3);
             this.tableLayoutPanel_Connections.Controls.Add(this.button_Disconnect, 0, 0);
+            this.tableLayoutPanel_Connections.Controls.Add(this.flowLayoutPanel_Protocols, 0, 2);
+            this.tableLayoutPanel_Connections.SetColumnSpan(this.flowLayoutPanel_Protocols, 3);
             this.tableLayoutPanel_Connections.Location = new System.Drawing.Point(3, 3);
             this.tableLayoutPanel_Connections.Margin = new System.Windows.Forms.Padding(0);
             this.tableLayoutPanel_Connections.Name = "tableLayoutPanel_Connections";
             this.tableLayoutPanel_Connections.Padding = new System.Windows.Forms.Padding(3);
-            this.tableLayoutPanel_Connections.RowCount = 3;
+            this.tableLayoutPanel_Connections.RowCount = 4;
             this.tableLayoutPanel_Connections.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 5F));
             this.tableLayoutPanel_Connections.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 5F));
+            this.tableLayoutPanel_Connections.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 24F));
             this.tableLayoutPanel_Connections.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 90F));
             this.tableLayoutPanel_Connections.Size = new System.Drawing.Size(396, 429);
             this.tableLayoutPanel_Connections.TabIndex = 14;
+            // 
+            // flowLayoutPanel_Protocols
+            // 
+            this.flowLayoutPanel_Protocols.Controls.Add(this.checkBoxProtTalmero);
+            this.flowLayoutPanel_Protocols.Controls.Add(this.checkBoxProtPD16);
+            this.flowLayoutPanel_Protocols.Controls.Add(this.checkBoxProtPD32);
+            this.flowLayoutPanel_Protocols.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.flowLayoutPanel_Protocols.Margin = new System.Windows.Forms.Padding(0);
+            this.flowLayoutPanel_Protocols.Name = "flowLayoutPanel_Protocols";
+            // 
+            // checkBoxProtTalmero, checkBoxProtPD16, checkBoxProtPD32
+            // 
+            this.checkBoxProtTalmero.AutoSize = true;
+            this.checkBoxProtTalmero.Name = "checkBoxProtTalmero";
+            this.checkBoxProtTalmero.Tag = "TALMERO";
+            this.checkBoxProtTalmero.Text = "TALMERO";
+            this.checkBoxProtTalmero.CheckedChanged += new System.EventHandler(this.checkBoxProt_CheckedChanged);
+            this.checkBoxProtPD16.AutoSize = true;
+            this.checkBoxProtPD16.Name = "checkBoxProtPD16";
+            this.checkBoxProtPD16.Tag = "PD16";
+            this.checkBoxProtPD16.Text = "PD16";
+            this.checkBoxProtPD16.CheckedChanged += new System.EventHandler(this.checkBoxProt_CheckedChanged);
+            this.checkBoxProtPD32.AutoSize = true;
+            this.checkBoxProtPD32.Name = "checkBoxProtPD32";
+            this.checkBoxProtPD32.Tag = "PD32";
+            this.checkBoxProtPD32.Text = "PD32";
+            this.checkBoxProtPD32.CheckedChanged += new System.EventHandler(this.checkBoxProt_CheckedChanged);
             // 
             // progressBar_BusScan
             // 
@@ -204,5 +238,9 @@ namespace CYBERA
         private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabelProgress;
         private System.Windows.Forms.TableLayoutPanel deviceListPanel;
         private System.Windows.Forms.Button button_Disconnect;
+        private System.Windows.Forms.FlowLayoutPanel flowLayoutPanel_Protocols;
+        private System.Windows.Forms.CheckBox checkBoxProtTalmero;
+        private System.Windows.Forms.CheckBox checkBoxProtPD16;
+        private System.Windows.Forms.CheckBox checkBoxProtPD32;
     }
 }

@@ -226,6 +226,9 @@ namespace CYBERA
                 this.DesktopBounds = bounds;
             }
 
+            foreach (CheckBox c in flowLayoutPanel_Protocols.Controls)
+                c.Checked = settings.ProtocolPreset((PROTOCOL)Enum.Parse(typeof(PROTOCOL), (string)c.Tag)).active;
+
             reloadDevices = true;
         }
 
@@ -1475,12 +1478,14 @@ namespace CYBERA
                 btnDeviceParameter[i].Text = "Parameter";
                 btnDeviceParameter[i].Tag = i;
                 btnDeviceParameter[i].Click += new System.EventHandler(DeviceButton_Click);
+                btnDeviceParameter[i].MouseHover += new System.EventHandler(DeviceButton_MouseHover);
                 btnDeviceParameter[i].Dock = DockStyle.Fill;
 
                 btnDeviceFwUpdate[i] = new Button();
                 btnDeviceFwUpdate[i].Text = "FW-Update";
                 btnDeviceFwUpdate[i].Tag = i;
                 btnDeviceFwUpdate[i].Click += new System.EventHandler(DeviceBtlButton_Click);
+                btnDeviceFwUpdate[i].MouseHover += new System.EventHandler(DeviceButton_MouseHover);
                 btnDeviceFwUpdate[i].Dock = DockStyle.Fill;
 
                 uint deviceAddress = Convert.ToUInt32(deviceDataTable.Rows[i][1]);
