@@ -231,8 +231,8 @@ namespace CYBERA
                 tooltip += "Digits: " + Digit2String(count) + Environment.NewLine;
 
                 ParamToolTip[count] = new ToolTip();
-                ParamToolTip[count].AutoPopDelay = 5000;
                 ParamToolTip[count].AutomaticDelay = 0; // don't change this- otherwise tooltip jaggles during refresh
+                ParamToolTip[count].AutoPopDelay = 5000;
                 ParamToolTip[count].InitialDelay = 0; // don't change this- otherwise tooltip jaggles during refresh
                 ParamToolTip[count].ReshowDelay = 0; // don't change this- otherwise tooltip jaggles during refresh
                 ParamToolTip[count].ShowAlways = true;

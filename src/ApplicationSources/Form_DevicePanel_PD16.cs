@@ -988,8 +988,8 @@ namespace CYBERA
                 TipText += "Digits: " + Para.parPD16_32.digits.ToString() + Environment.NewLine;
 
                 ParamToolTip[Para.parData.ParIdx] = new ToolTip();
-                ParamToolTip[Para.parData.ParIdx].AutoPopDelay = 5000;
                 ParamToolTip[Para.parData.ParIdx].AutomaticDelay = 0;
+                ParamToolTip[Para.parData.ParIdx].AutoPopDelay = 5000;
                 ParamToolTip[Para.parData.ParIdx].InitialDelay = 0;
                 ParamToolTip[Para.parData.ParIdx].ReshowDelay = 0;
                 ParamToolTip[Para.parData.ParIdx].ShowAlways = true;

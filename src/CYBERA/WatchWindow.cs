@@ -125,7 +125,7 @@ namespace CYBERA
 				ParamNumberLabel[i].TextAlign = ContentAlignment.MiddleLeft;
 				ParamNumberLabel[i].Dock = DockStyle.Fill;
 				ParamNumberLabel[i].MouseHover += ParamTableLabel_MouseHover;
-				ParamNumberLabel[i].ImageIndex = kvp.Value.parData.ParIdx;
+				ParamNumberLabel[i].Tag = kvp.Value.parData.ParIdx;     // Mono's ImageIndex is -1 without an ImageList
 
 				// Parameter Name Label
 				ParamNameLabel[i] = new Label();
@@ -268,7 +268,7 @@ namespace CYBERA
 		private void ParamLabel_Context(object sender, EventArgs e)
 		{
 			int watchIdx = (int)((MenuItem)sender).Tag;
-			removeWatchMarker = ParamNumberLabel[watchIdx].ImageIndex;
+			removeWatchMarker = (int)ParamNumberLabel[watchIdx].Tag;
 			Log.Debug("remove watch adr={0}", removeWatchMarker.ToString("X04"));
 		}
 

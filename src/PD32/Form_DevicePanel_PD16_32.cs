@@ -1487,8 +1487,8 @@ namespace CYBERA
 
                 /* set up tooltip and display it */
                 ParamToolTip[Para.parData.ParIdx] = new ToolTip();
-                ParamToolTip[Para.parData.ParIdx].AutoPopDelay = 5000;
                 ParamToolTip[Para.parData.ParIdx].AutomaticDelay = 0;
+                ParamToolTip[Para.parData.ParIdx].AutoPopDelay = 5000;
                 ParamToolTip[Para.parData.ParIdx].InitialDelay = 0;
                 ParamToolTip[Para.parData.ParIdx].ReshowDelay = 0;
                 ParamToolTip[Para.parData.ParIdx].ShowAlways = true;

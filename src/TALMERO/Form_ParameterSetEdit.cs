@@ -741,8 +741,8 @@ namespace CYBERA
             }
 
             ToolTip tooltip_ = new System.Windows.Forms.ToolTip();
-            tooltip_.AutoPopDelay = 5000;
             tooltip_.AutomaticDelay = 0;
+            tooltip_.AutoPopDelay = 5000;
             tooltip_.InitialDelay = 0;
             tooltip_.ReshowDelay = 0;
             tooltip_.ShowAlways = true;

@@ -136,8 +136,8 @@ namespace CYBERA
             this.buttonSelectDefault.Visible = false;
             this.buttonWriteToDevice.Enabled = false;
 
-            this.mpsToolTip.AutoPopDelay = 10000;
             this.mpsToolTip.AutomaticDelay = 0;
+            this.mpsToolTip.AutoPopDelay = 10000;
             this.mpsToolTip.InitialDelay = 0;
             this.mpsToolTip.ReshowDelay = 0;
             this.mpsToolTip.ShowAlways = true;

@@ -709,6 +709,7 @@ namespace CYBERA
 
             // Enable selected one
             ParamTable[TableIndex].Visible = true;
+            TableLayoutPanelMain.Controls.SetChildIndex(ParamTable[TableIndex], 0);    // first to take cell (1,0): Mono's layout keeps cells for hidden tables
 
             // get start parameter of group
             for (int i = 0; i < ParameterCount; i++)
@@ -941,8 +942,8 @@ namespace CYBERA
             }
             ParamToolTip[Para.parData.ParIdx] = new ToolTip
             {
-                AutoPopDelay = 5000,
                 AutomaticDelay = 00,	// Default=500
+                AutoPopDelay = 5000,
                 InitialDelay = 0,		// Default=500
                 ReshowDelay = 0,		// Default=100
                 ShowAlways = true

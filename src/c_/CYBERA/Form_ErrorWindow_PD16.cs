@@ -169,8 +169,8 @@ namespace CYBERA
                 toolTipText += "DataType: " + error.Value.parData.DataType.ToString() + Environment.NewLine;
                 toolTipText += "Digits: " + error.Value.parPD16_32.digits.ToString() + Environment.NewLine;
                 ParamToolTip[count] = new ToolTip();
-                ParamToolTip[count].AutoPopDelay = 5000;
                 ParamToolTip[count].AutomaticDelay = 0;
+                ParamToolTip[count].AutoPopDelay = 5000;
                 ParamToolTip[count].InitialDelay = 0;
                 ParamToolTip[count].ReshowDelay = 0;
                 ParamToolTip[count].ShowAlways = true;

@@ -1467,8 +1467,8 @@ namespace CYBERA
                 Device d = devices.GetDeviceInfo(actualComPort, Convert.ToByte(deviceDataTable.Rows[i][1]));
                 deviceInfo[i] = d.info;
                 deviceToolTip[i] = new System.Windows.Forms.ToolTip();
-                deviceToolTip[i].AutoPopDelay = 20000;
                 deviceToolTip[i].AutomaticDelay = 0;
+                deviceToolTip[i].AutoPopDelay = 20000;
                 deviceToolTip[i].InitialDelay = 1000;
                 deviceToolTip[i].ReshowDelay = 0;
                 deviceToolTip[i].ShowAlways = true;

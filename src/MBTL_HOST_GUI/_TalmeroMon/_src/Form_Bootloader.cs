@@ -209,8 +209,8 @@ namespace CYBERA
 
         private void Form_Bootloader_Load(object sender, EventArgs e)
         {
-            DeviceToolTip.AutoPopDelay = 10000;
             DeviceToolTip.AutomaticDelay = 0;
+            DeviceToolTip.AutoPopDelay = 10000;
             DeviceToolTip.InitialDelay = PING_TIMEOUT_ms;
             DeviceToolTip.ReshowDelay = 0;
             DeviceToolTip.ShowAlways = false;

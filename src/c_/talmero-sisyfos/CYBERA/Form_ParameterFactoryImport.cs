@@ -110,8 +110,8 @@ namespace CYBERA
             buttonWriteToDevice.Enabled = false;
 
             // Init Tool_Tip Object
-            mpsToolTip.AutoPopDelay = 10000;
             mpsToolTip.AutomaticDelay = 0;
+            mpsToolTip.AutoPopDelay = 10000;
             mpsToolTip.InitialDelay = 0;
             mpsToolTip.ReshowDelay = 0;
             mpsToolTip.ShowAlways = true; // even if window is deselected

@@ -159,8 +159,8 @@ namespace CYBERA
             buttonSelectDefault.Visible = false;
             buttonWriteToDevice.Enabled = false;
 
-            mpsToolTip.AutoPopDelay = 10000;
             mpsToolTip.AutomaticDelay = 0;
+            mpsToolTip.AutoPopDelay = 10000;
             mpsToolTip.InitialDelay = 0;
             mpsToolTip.ReshowDelay = 0;
             mpsToolTip.ShowAlways = true;
