@@ -11,7 +11,7 @@ namespace CYBERA.Tests
     // the connections window of the started program finds the stand-in's devices on ptys
     public class DetectionTests
     {
-        static string Root()
+        public static string Root()
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(dir, "stubs", "standin.sh")))
@@ -19,7 +19,7 @@ namespace CYBERA.Tests
             return dir;
         }
 
-        static void StandIn(string args)
+        public static void StandIn(string args)
         {
             Process.Start(new ProcessStartInfo("sh", Path.Combine(Root(), "stubs", "standin.sh") + " " + args) { UseShellExecute = false }).WaitForExit();
         }

@@ -3,6 +3,8 @@ using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]    // one ComManager, one Settings: tests take turns
+
 namespace CYBERA.Tests
 {
     public class StartTests

@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Threading;
+using Xunit;
+
+namespace CYBERA.Tests
+{
+    // what the TALMERO device panel sends and reads, through ComManager and TalmeroProtocol, against the stand-in
+    public class TalmeroPanelTests : IDisposable
+    {
+        const string PORT = "/dev/ttyUSB45";
+        const byte ADR = 1;
+        readonly TalmeroProtocol talmero = new TalmeroProtocol();
+        readonly ConcurrentQueue<MsgData> rx = new ConcurrentQueue<MsgData>();
+
+        public TalmeroPanelTests()
+        {
+            DetectionTests.StandIn("start " + PORT + " talmero adr=1 name=SP01100");
+            talmero.SetComWriteHandler(ComManager.Instance.Write);
+            Assert.True(ComManager.Instance.ConnectPort(PORT, PROTOCOL.TALMERO, Receive));
+        }
+
+        public void Dispose()
+        {
+            ComManager.Instance.ReleasePort(PORT, Receive);
+            DetectionTests.StandIn("stop " + PORT);
+        }
+
+        void Receive(string port, MsgData msg) => rx.Enqueue(msg);
+
+        MsgData Next() => rx.TryDequeue(out MsgData m) ? m : null;
+
+        // waits for a reply the way the panel's state machine does
+        int Wait(Func<int> read)
+        {
+            Stopwatch t = Stopwatch.StartNew();
+            int r;
+            while ((r = read()) == MSG_RESULT.MSG_TIMEOUT && t.ElapsedMilliseconds < 2000)
+                Thread.Sleep(5);
+            return r;
+        }
+
+        Parameter[] ReadAllProperties()
+        {
+            talmero.SendReadParaCount(PORT, ADR);
+            int count = 0;
+            Assert.Equal(MSG_RESULT.MSG_OK, Wait(() => talmero.ReadParaCount(PORT, ADR, out count, Next)));
+            Parameter[] pars = new Parameter[count];
+            for (int idx = 0; idx < count;)
+            {
+                talmero.SendReadParaProperties(PORT, ADR, idx, 201);
+                int n = 0;
+                Assert.Equal(MSG_RESULT.MSG_OK, Wait(() => talmero.ReadParaProperties(PORT, ADR, idx, ref pars, out n, Next)));
+                Assert.True(n > 0);
+                idx += n;
+            }
+            return pars;
+        }
+
+        [Fact]
+        public void PanelReadsDescriptionsAndCyclicValuesChange()
+        {
+            Parameter[] pars = ReadAllProperties();
+            Parameter speed = Array.Find(pars, p => p.parData.Name == "Speed setpoint");
+            Assert.Equal(DType.U32, speed.parData.DataType);
+            Assert.Equal(3000u, speed.parData.MaxValueU32);
+            Assert.Equal("rpm", speed.parData.Unit);
+            Assert.Contains(pars, p => p.parData.DataType == DType.GroupHeadline && p.parData.Name == "Measurement");
+            Assert.Equal(2u, Array.Find(pars, p => p.parData.Name == "Operating mode").parData.ValueEnum);
+
+            int counter = Array.FindIndex(pars, p => p.parData.Name == "Counter");
+            uint first = 0;
+            for (int i = 0; i < 2; i++)
+            {
+                talmero.SendReadCyclicParameterUpdate(PORT, ADR, 0, 0);
+                Assert.Equal(MSG_RESULT.MSG_OK, Wait(() => talmero.ReadCyclicUpdatedParameters(PORT, ADR, ref pars, pars.Length, 0, out _, Next)));
+                if (i == 0) { first = pars[counter].parData.ValueU32; Thread.Sleep(300); }
+            }
+            Assert.True(pars[counter].parData.ValueU32 > first);
+        }
+
+        [Fact]
+        public void WrittenValueIsStoredAndEchoed()
+        {
+            Parameter[] pars = ReadAllProperties();
+            int offset = Array.FindIndex(pars, p => p.parData.Name == "Offset");
+            talmero.WriteParaValue_I32(PORT, ADR, false, offset, -77);
+            byte[] data = null;
+            Assert.Equal(MSG_RESULT.MSG_OK, Wait(() => talmero.WriteParaValueResponse(PORT, ADR, out _, out _, out _, out data, out _, Next)));
+            Assert.Equal(-77, BitConverter.ToInt32(data, 0));
+
+            talmero.ReadParaValue(PORT, ADR, false, false, offset);
+            Assert.Equal(MSG_RESULT.MSG_OK, Wait(() => talmero.ReadParaValue(PORT, ADR, out _, out _, out _, out data, out _, Next)));
+            Assert.Equal(-77, BitConverter.ToInt32(data, 0));
+        }
+    }
+}
