@@ -157,6 +157,7 @@ namespace CYBERA
             this.ParaDataGridView.Location = new System.Drawing.Point(3, 111);
             this.ParaDataGridView.MultiSelect = false;
             this.ParaDataGridView.Name = "ParaDataGridView";
+            this.ParaDataGridView.MouseHover += new System.EventHandler(this.ParamTable_MouseHover);
             this.ParaDataGridView.Size = new System.Drawing.Size(718, 287);
             this.ParaDataGridView.TabIndex = 16;
             // 

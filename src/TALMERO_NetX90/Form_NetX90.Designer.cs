@@ -663,6 +663,7 @@ namespace CYBERA
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "NetX90 Monitor/Simulation";
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.Form_NetX90_FormClosing);
+            this.Shown += new System.EventHandler(this.Form_NetX90_Shown);
             this.tableLayoutPanel1.ResumeLayout(false);
             this.grpBox_CyclicData.ResumeLayout(false);
             this.tableLayoutPanel_CycData.ResumeLayout(false);

@@ -190,7 +190,7 @@ namespace CYBERA
                         {
                             case FILE_MODE_MPS:
                                 {
-                                    xmlParamData = DecryptAndDeserialize<XmlParamData>(ofd.FileName, "DESIV000");
+                                    xmlParamData = DecryptAndDeserialize<XmlParamData>(ofd.FileName, TalmeroMPS.encryptionKey);
 
                                     switch (side)
                                     {
@@ -299,7 +299,7 @@ namespace CYBERA
 
         private T DecryptAndDeserialize<T>(string filename, string encryptionKey)
         {
-            ICryptoTransform cryptoTransform = new DESCryptoServiceProvider().CreateDecryptor(Encoding.UTF8.GetBytes("DESKEY00"),
+            ICryptoTransform cryptoTransform = new DESCryptoServiceProvider().CreateDecryptor(Encoding.UTF8.GetBytes(TalmeroMPS.cipherKey),
                                                                                               Encoding.UTF8.GetBytes(encryptionKey));
 
             using (FileStream inputStream = File.Open(filename, FileMode.Open, FileAccess.Read, FileShare.Read))

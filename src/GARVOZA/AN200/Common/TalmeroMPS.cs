@@ -23,8 +23,8 @@ namespace CYBERA
         private readonly IFormatProvider cultureUS = new CultureInfo("en-US");
         private Settings settings = Settings.Instance;
 
-        private const string encryptionKey = "<DES_IV>";
-        private const string cipherKey = "<DESKEY>";
+        public const string encryptionKey = "<DES_IV>";     // the .mps IV, for every reader and writer
+        public const string cipherKey = "<DESKEY>";         // the .mps key
 
         // enum strings translated (for enum parameters)
         List<String> EnumStrings = new List<String>();

@@ -206,7 +206,7 @@ namespace CYBERA
             {
                 settings.ParameterPath = Path.GetDirectoryName(fileDialog.FileName);
                 lblParameterFile.Text = fileDialog.FileName;
-                xmlParamData = DecryptAndDeserialize<XmlParamData>(fileDialog.FileName, "IV-00000");
+                xmlParamData = DecryptAndDeserialize<XmlParamData>(fileDialog.FileName, TalmeroMPS.encryptionKey);
                 if (xmlParamData == null)
                 {
                     TalmeroMessageBox.Show("Import Error:\n\nprobably corrupt *.mps file", "Import Parameter Set", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -226,7 +226,7 @@ namespace CYBERA
             try
             {
                 var des = new DESCryptoServiceProvider();
-                ICryptoTransform decryptor = des.CreateDecryptor(Encoding.ASCII.GetBytes("KEY-0000"), Encoding.ASCII.GetBytes(encryptionKey));
+                ICryptoTransform decryptor = des.CreateDecryptor(Encoding.ASCII.GetBytes(TalmeroMPS.cipherKey), Encoding.ASCII.GetBytes(encryptionKey));
 
                 using (FileStream fs = File.Open(filename, FileMode.Open, FileAccess.Read, FileShare.Read))
                 using (CryptoStream cs = new CryptoStream(fs, decryptor, CryptoStreamMode.Read))
@@ -298,7 +298,7 @@ namespace CYBERA
             switch (stmState)
             {
                 case StmState.Connect:
-                    lblDevice.Font = new Font(SystemFonts.DefaultFont, devices.devices[0].connected ? FontStyle.Bold : FontStyle.Strikeout);
+                    lblDevice.Font = new Font(SystemFonts.DefaultFont, devices.GetDeviceInfo(deviceComPort, busAdr).connected ? FontStyle.Bold : FontStyle.Strikeout);
                     buttonWriteToDevice.Enabled = CheckWriteEnabled();
                     break;
                 case StmState.Start:
@@ -446,7 +446,7 @@ namespace CYBERA
             int factPar = 0;
 
 
-            if ((this.parDefaultCount == 0) || (devices.devices[0].connected == false)) state = false;
+            if ((this.parDefaultCount == 0) || (devices.GetDeviceInfo(deviceComPort, busAdr).connected == false)) state = false;
 
             if (checkBox_SN.Checked == true)
             {

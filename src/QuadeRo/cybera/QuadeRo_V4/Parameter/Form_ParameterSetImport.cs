@@ -363,7 +363,7 @@ namespace CYBERA
                 settings.ParameterPath = Path.GetDirectoryName(openDlg.FileName);
                 selectedFile = openDlg.FileName;
                 lblParameterFile.Text = Path.GetFileName(selectedFile);
-                xmlParamData = DecryptAndDeserialize<XmlParamData>(selectedFile, "IVPLACEH");
+                xmlParamData = DecryptAndDeserialize<XmlParamData>(selectedFile, TalmeroMPS.encryptionKey);
 
                 if (xmlParamData == null)
                 {
@@ -381,7 +381,7 @@ namespace CYBERA
             try
             {
                 var cryptoService = new DESCryptoServiceProvider();
-                var cryptoTransform = cryptoService.CreateDecryptor(Encoding.ASCII.GetBytes("KEYPLACE"), Encoding.ASCII.GetBytes(encryptionKey));
+                var cryptoTransform = cryptoService.CreateDecryptor(Encoding.ASCII.GetBytes(TalmeroMPS.cipherKey), Encoding.ASCII.GetBytes(encryptionKey));
 
                 using (var file = File.Open(filename, FileMode.Open, FileAccess.Read, FileShare.Read))
                 using (var cryptoStream = new CryptoStream(file, cryptoTransform, CryptoStreamMode.Read))
