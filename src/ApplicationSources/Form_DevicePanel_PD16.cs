@@ -783,6 +783,7 @@ namespace CYBERA
                 if (ParamTable[i] != null) ParamTable[i].Visible = false;
             }
             ParamTable[TableIndex].Visible = true;
+            TableLayoutPanelMain.Controls.SetChildIndex(ParamTable[TableIndex], 0);    // first to take cell (1,0): Mono's layout keeps cells for hidden tables
             selectedTableIndex = TableIndex;
 
             int idx;

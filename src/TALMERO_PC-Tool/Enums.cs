@@ -81,8 +81,8 @@ namespace CYBERA
     PD16_FREESCALE = 7,
     PD32 = 8,
     RAW = 9,
-    PD16E = 10,
-    PD15E = 11
+    PD16E = PD16_232,   // the PD16 variants as ComManager names them
+    PD15E = PD16_485
   }
 
   public enum ParamType

@@ -11,6 +11,7 @@ namespace CYBERA.StandIn
         readonly PD16Protocol codec = new PD16Protocol();
         readonly byte adr;          // 0: RS-232 (answers every address), else RS-485 bus address
         readonly SortedDictionary<ushort, ushort> registers = new SortedDictionary<ushort, ushort>();
+        readonly DateTime start = DateTime.Now;
         bool btlMode;
 
         public Pd16Device(byte adr, ushort id, ushort fw, ushort hw, bool btl)
@@ -19,6 +20,13 @@ namespace CYBERA.StandIn
             registers[1] = id;
             registers[2] = fw;
             registers[3] = hw;
+            // the parameters of the AKF that ships for id 167: settings, a 32-bit counter (14/15), temperature, failure
+            registers[10] = 1500;
+            registers[11] = 50;
+            registers[12] = 1;
+            registers[13] = unchecked((ushort)-10);
+            registers[18] = 0;
+            registers[19] = 2500;
             btlMode = btl;
         }
 
@@ -52,10 +60,25 @@ namespace CYBERA.StandIn
             PD16Protocol.PD16 mode = (PD16Protocol.PD16)p[0];
             ushort reg = (ushort)(BitConverter.ToUInt16(p, 1) + (mode == PD16Protocol.PD16.MODE_32BIT_LO ? 1 : 0));
             if (msg.pd16.cmd == PD16Protocol.CMD_WRITE && p.Length >= 5)
+            {
                 registers[reg] = BitConverter.ToUInt16(p, 3);
+                Program.Log(string.Format("stored register {0} = {1}", reg, registers[reg]));
+            }
+            Simulate();
             registers.TryGetValue(reg, out ushort value);
             replies.Add(PD16Protocol.BuildFrame(adr, msg.pd16.cmd, new byte[] { (byte)mode, (byte)reg, (byte)(reg >> 8), (byte)value, (byte)(value >> 8) }));
             return replies;
+        }
+
+        // measured values change over time
+        void Simulate()
+        {
+            double s = (DateTime.Now - start).TotalSeconds;
+            uint counter = 70000 + (uint)(s * 10);
+            registers[14] = (ushort)(counter >> 16);
+            registers[15] = (ushort)counter;
+            registers[16] = (ushort)(400 + 50 * Math.Sin(s / 3));
+            registers[17] = (ushort)(registers[16] > 440 ? 1 : 0);
         }
 
         // "adr:CMD ARG" requests

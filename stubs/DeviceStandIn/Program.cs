@@ -43,7 +43,7 @@ namespace CYBERA.StandIn
             switch (args[0])
             {
                 case "talmero": return new TalmeroDevice((byte)Num(a, "adr", 1), a.TryGetValue("name", out string n) ? n : "SP01100", btl);
-                case "pd16": return new Pd16Device((byte)Num(a, "adr", 0), (ushort)Num(a, "id", 1234), (ushort)Num(a, "fw", 105), (ushort)Num(a, "hw", 2), btl);
+                case "pd16": return new Pd16Device((byte)Num(a, "adr", 0), (ushort)Num(a, "id", 167), (ushort)Num(a, "fw", 105), (ushort)Num(a, "hw", 2), btl);
                 case "pd32": return new Pd32Device((byte)Num(a, "adr", 35), Num(a, "id", 4), Num(a, "img", 200), (ushort)Num(a, "fw", 102));
             }
             throw new ArgumentException("protocol talmero, pd16 or pd32");

@@ -238,12 +238,12 @@ namespace CYBERA
             }
         }
 
-        private const string ORIGIN_AKF = @"AKF-Resources\Akf-Origin";
-        private const string CRYPTED_AKF = @"AKF-Resources\Akf-Crypted";
+        private static readonly string ORIGIN_AKF = System.IO.Path.Combine("AKF-Resources", "Akf-Origin");
+        private static readonly string CRYPTED_AKF = System.IO.Path.Combine("AKF-Resources", "Akf-Crypted");
         private const byte CRYPT_KEY = 128;
         public void Encrypt()
         {
-            string baseDir = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"..\..\..");
+            string baseDir = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..");
 
             string inputPath = System.IO.Path.GetFullPath(System.IO.Path.Combine(baseDir, ORIGIN_AKF));
             string outputPath = System.IO.Path.GetFullPath(System.IO.Path.Combine(baseDir, CRYPTED_AKF));

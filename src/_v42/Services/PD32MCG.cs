@@ -16,8 +16,8 @@ namespace CYBERA
         private readonly string SECT_PNAMEN = "[Pnamen_";
         private readonly string SECT_PGRP = "[PGrp_";
         private readonly string SECT_HELP = "[Hilfe_";
-        private const string ORIGIN_MCG = @"MCG-Resources\Mcg-Origin";
-        private const string CRYPTED_MCG = @"MCG-Resources\Mcg-Crypted";
+        private static readonly string ORIGIN_MCG = Path.Combine("MCG-Resources", "Mcg-Origin");
+        private static readonly string CRYPTED_MCG = Path.Combine("MCG-Resources", "Mcg-Crypted");
         private const byte CRYPT_KEY = 0x80;
 
         private Settings settings;
@@ -299,8 +299,8 @@ namespace CYBERA
         //this can be used for Encrypt/Decrypt of MCG files with selected key
         public void Encrypt()
         {
-            string originPath = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"..\..\..", ORIGIN_MCG));
-            string cryptedPath = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"..\..\..", CRYPTED_MCG));
+            string originPath = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", ORIGIN_MCG));
+            string cryptedPath = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", CRYPTED_MCG));
 
             if(TalmeroMessageBox.Show("Do you want to encode MCG files\n" + originPath + "\nto\n" + cryptedPath, "MCG Encoder", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
             {
