@@ -1222,6 +1222,7 @@ namespace CYBERA
                 }
             }
             ParamTable[TableIndex].Visible = true;
+            TableLayoutPanelParameter.Controls.SetChildIndex(ParamTable[TableIndex], 0);    // first to take the cell: Mono's layout keeps cells for hidden tables
             selectedTableIndex = TableIndex;
 
             /* set cyclic bit on all parameter in shown window. clear if not shown

@@ -16,7 +16,10 @@ namespace CYBERA.StandIn
         readonly uint id;
         readonly uint img;
         readonly ushort fw;
-        readonly Dictionary<uint, uint> memory = new Dictionary<uint, uint>();     // (module << 16) | address
+        readonly SortedDictionary<uint, uint> memory = new SortedDictionary<uint, uint>();     // (module << 16) | address
+        readonly Dictionary<uint, string> descriptions = new Dictionary<uint, string>();
+        readonly DateTime start = DateTime.Now;
+        const int BLOCK_ENTRIES = 16;
 
         public Pd32Device(byte adr, uint id, uint img, ushort fw)
         {
@@ -24,8 +27,33 @@ namespace CYBERA.StandIn
             this.id = id;
             this.img = img;
             this.fw = fw;
-            memory[0] = id;
-            memory[1] = fw;
+            Add(0, 0, id, "Device ID");
+            Add(0, 1, fw, "Firmware");
+            Add(1, 0, 1500, "Speed setpoint");
+            Add(1, 1, 150, "Gain");
+            Add(1, 2, 1, "Operating mode");
+            Add(1, 3, unchecked((uint)-10), "Offset");
+            Add(1, 4, 1000, "Service interval");
+            Add(2, 0, 0, "Temperature");
+            Add(2, 1, 0, "Counter");
+            Add(2, 2, 0, "Overtemperature");
+            for (uint i = 0; i < 12; i++)
+                Add(3, i, i * 10, "Spare " + i);
+        }
+
+        void Add(uint mod, uint adr, uint value, string description)
+        {
+            memory[(mod << 16) | adr] = value;
+            descriptions[(mod << 16) | adr] = description;
+        }
+
+        // measured values change over time
+        void Simulate()
+        {
+            double s = (DateTime.Now - start).TotalSeconds;
+            memory[(2 << 16) | 0] = (uint)(400 + 50 * Math.Sin(s / 3));
+            memory[(2 << 16) | 1] = 100000 + (uint)(s * 10);
+            memory[(2 << 16) | 2] = memory[(2 << 16) | 0] > 440 ? 1u : 0u;
         }
 
         public static byte[] Frame(byte service, byte busAdr, byte[] data)
@@ -79,11 +107,31 @@ namespace CYBERA.StandIn
                 }
                 return null;
             }
+            Simulate();
+            if (service == SERVICE_PARADESK && data.Length == 2 && data[0] == 0 && (data[1] & 0xC0) == (PD32Protocol.PARA_EXT_CMD | PD32Protocol.PARA_READ_BLOCK))
+            {
+                // block read: page of 16 entries {flash adr, mod, adr, value, description[24]}
+                int page = data[1] & PD32Protocol.PARA_BLOCK_COUNT_MSK;
+                List<byte> r = new List<byte> { 0, data[1] };
+                int flashAdr = page * BLOCK_ENTRIES;
+                foreach (var kv in memory.Skip(page * BLOCK_ENTRIES).Take(BLOCK_ENTRIES))
+                {
+                    r.AddRange(BitConverter.GetBytes((ushort)flashAdr++));
+                    r.AddRange(BitConverter.GetBytes((ushort)(kv.Key >> 16)));
+                    r.AddRange(BitConverter.GetBytes((ushort)kv.Key));
+                    r.AddRange(BitConverter.GetBytes(kv.Value));
+                    r.AddRange(Encoding.ASCII.GetBytes(descriptions[kv.Key].PadRight(24, '\0').Substring(0, 24)));
+                }
+                return r.ToArray();
+            }
             if (service == SERVICE_PARADESK && data.Length >= 8 && (data[0] == PD32Protocol.PARA_READ || data[0] == PD32Protocol.PARA_WRITE))
             {
                 uint key = ((uint)BitConverter.ToUInt16(data, 4) << 16) | BitConverter.ToUInt16(data, 6);
                 if (data.Length >= 12 && data[0] == PD32Protocol.PARA_WRITE)
+                {
                     memory[key] = BitConverter.ToUInt32(data, 8);
+                    Program.Log(string.Format("stored ({0},{1}) = {2}", key >> 16, key & 0xFFFF, memory[key]));
+                }
                 memory.TryGetValue(key, out uint value);
                 return data.Take(8).Concat(BitConverter.GetBytes(value)).ToArray();
             }

@@ -658,7 +658,7 @@ namespace CYBERA
                     if (val > parSet[parNr].maxValue) val = parSet[parNr].maxValue;
                     else if (val < parSet[parNr].minValue) val = parSet[parNr].minValue;
 
-                    digits = (uint)Math.Round(val, 0);
+                    digits = (uint)(long)Math.Round(val, 0);     // negative values as two's complement (Mono gives 0 for (uint) of a negative double)
                     digitsFound = true;
                 }
             }

@@ -749,7 +749,7 @@ namespace CYBERA
                             value = parSet[parNr].minValue;
                         }
 
-                        digits = (uint)value;
+                        digits = (uint)(long)value;     // negative values as two's complement (Mono gives 0 for (uint) of a negative double)
                         succes = true;
                     }
                 }
