@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using Xunit;
+
+namespace CYBERA.Tests
+{
+    // the PD32 panel's parameter description (the shipped MCG) and its block read against the stand-in
+    public class Pd32PanelTests
+    {
+        const uint MCG_ID = 4 * 1000000 + 102 * 100;      // device id 4, firmware 102
+
+        [Fact]
+        public void ShippedMcgPassesItsChecksumAndGivesPermissionsByUserLevel()
+        {
+            Settings.Instance.UserLevel = USERLEVEL_E.UL_BASIC;
+            PD32MCG basic = new PD32MCG(MCG_ID);
+            Assert.True(basic.Open(1, out string error), error);
+            Assert.Equal("BSG", basic.DeviceName);
+            Assert.Equal("Operating mode", basic.GetParameter(1002).name);
+            Assert.Equal(DType.Enum, basic.GetParameter(1002).dataType);
+            Assert.Equal(PD32MCG.MCG_PERMISSION.NO_VIEW, basic.GetParameter(1004).permission);
+            Assert.True(basic.Value2Digits(1003, "-33", out uint digits));
+            Assert.Equal(unchecked((uint)-33), digits);
+
+            Settings.Instance.UserLevel = USERLEVEL_E.UL_EXPERT;
+            PD32MCG expert = new PD32MCG(MCG_ID);
+            Assert.True(expert.Open(0, out error), error);
+            Assert.Equal(PD32MCG.MCG_PERMISSION.WRITE, expert.GetParameter(1004).permission);
+            Assert.Equal("Betriebsart", expert.GetParameter(1002).name);
+        }
+
+        [Fact]
+        public void BlockReadPagesThroughAllParameters()
+        {
+            const string PORT = "/dev/ttyUSB47";
+            DetectionTests.StandIn("start " + PORT + " pd32 adr=35 id=4 img=200 fw=102");
+            ConcurrentQueue<MsgData> rx = new ConcurrentQueue<MsgData>();
+            Action<string, MsgData> receive = (port, msg) => rx.Enqueue(msg);
+            PD32Protocol pd32 = new PD32Protocol();
+            pd32.SetComWriteHandler(ComManager.Instance.Write);
+            try
+            {
+                Assert.True(ComManager.Instance.ConnectPort(PORT, PROTOCOL.PD32, receive));
+                SortedList<int, PD32Protocol.ParaStruct> block = new SortedList<int, PD32Protocol.ParaStruct>();
+                int result = 3;
+                for (byte page = 0; result == 3; page++)
+                {
+                    pd32.SendReadParaBlock(PORT, 35, page);
+                    Stopwatch t = Stopwatch.StartNew();
+                    while ((result = pd32.ReceiveParaBlock(PORT, 35, ref block, p => rx.TryDequeue(out MsgData m) ? m : null)) == 0)
+                    {
+                        Assert.True(t.ElapsedMilliseconds < 2000, "no block reply");
+                        Thread.Sleep(5);
+                    }
+                }
+                Assert.Equal(1, result);
+                Assert.Equal(22, block.Count);                       // two pages: 16 + 6
+                Assert.Equal(4u, block[0].value);                    // (0,0) device id
+                Assert.Equal("Speed setpoint", block[1000].description);
+            }
+            finally
+            {
+                ComManager.Instance.ReleasePort(PORT, receive);
+                DetectionTests.StandIn("stop " + PORT);
+            }
+        }
+    }
+}
