@@ -10,6 +10,7 @@ namespace CYBERA.StandIn
     {
         const byte SERVICE_CONFIG = 0x00;
         const byte SERVICE_PARADESK = 0x02;
+        const byte SERVICE_RS485_OU = 0x0A;
         const byte REPLY = 0x80;
         readonly PD32Protocol codec = new PD32Protocol();
         readonly byte adr;
@@ -20,15 +21,24 @@ namespace CYBERA.StandIn
         readonly Dictionary<uint, string> descriptions = new Dictionary<uint, string>();
         readonly DateTime start = DateTime.Now;
         const int BLOCK_ENTRIES = 16;
+        readonly byte opUnit;       // operating unit behind this address: 0x81 COB, 0x82 ECOB, 0 none
+        readonly Dictionary<byte, string> opUnitState = new Dictionary<byte, string>();
 
-        public Pd32Device(byte adr, uint id, uint img, ushort fw)
+        public Pd32Device(byte adr, uint id, uint img, ushort fw, string ou)
         {
             this.adr = adr;
             this.id = id;
             this.img = img;
             this.fw = fw;
+            opUnit = ou == "cob" ? (byte)0x81 : ou == "ecob" ? (byte)0x82 : (byte)0;
             Add(0, 0, id, "Device ID");
             Add(0, 1, fw, "Firmware");
+            if (opUnit != 0)
+            {
+                Add(1, 0, 80, "Brightness");
+                Add(1, 1, 1, "Key beep");
+                return;
+            }
             Add(1, 0, 1500, "Speed setpoint");
             Add(1, 1, 150, "Gain");
             Add(1, 2, 1, "Operating mode");
@@ -45,6 +55,38 @@ namespace CYBERA.StandIn
         {
             memory[(mod << 16) | adr] = value;
             descriptions[(mod << 16) | adr] = description;
+        }
+
+        ushort Services => (ushort)((1 << SERVICE_CONFIG) | (1 << SERVICE_PARADESK) | (opUnit != 0 ? 1 << SERVICE_RS485_OU : 0));
+
+        // operating unit requests: keys and potentiometer change over time, settings are kept
+        byte[] OpUnitAnswer(byte[] data)
+        {
+            double s = (DateTime.Now - start).TotalSeconds;
+            List<byte> r = new List<byte> { data[0], opUnit };
+            switch (data[0])
+            {
+                case 1:     // cyclic: key code and potentiometer (COB), 24 key bits (ECOB)
+                    if (opUnit == 0x81)
+                        r.AddRange(new[] { (byte)((int)(s / 2) % 6), (byte)(128 + 127 * Math.Sin(s)) });
+                    else
+                        r.AddRange(BitConverter.GetBytes(1u << ((int)s % 24)).Take(3));
+                    break;
+                case 2: case 3: case 4: case 5:     // light switch, key LEDs, LCD, digital outputs
+                    opUnitState[data[0]] = data[0] == 4 ? Encoding.ASCII.GetString(data, 2, data.Length - 2) : Program.Hex(data.Skip(1));
+                    Program.Log(string.Format("op unit {0} = {1}", new[] { "", "", "light", "key LEDs", "LCD", "outputs" }[data[0]], opUnitState[data[0]]));
+                    break;
+                case 6:     // digital type plate: all fields or one
+                    memory.TryGetValue((0x0Au << 16) | 6, out uint date);
+                    memory.TryGetValue((0x0Au << 16) | 7, out uint time);
+                    uint[] plate = { 0, id, 4711, 2, fw, 904, date, time };
+                    r.Add(data[1]);
+                    for (int f = 1; f < plate.Length; f++)
+                        if (data[1] == 0 || data[1] == f)
+                            r.AddRange(BitConverter.GetBytes(plate[f]));
+                    break;
+            }
+            return r.ToArray();
         }
 
         // measured values change over time
@@ -94,20 +136,23 @@ namespace CYBERA.StandIn
             if (service == SERVICE_CONFIG)
             {
                 if (data.Length == 0)
-                    return new byte[] { SERVICE_CONFIG, SERVICE_PARADESK };     // list of services
+                    return opUnit != 0 ? new byte[] { SERVICE_CONFIG, SERVICE_PARADESK, SERVICE_RS485_OU } : new byte[] { SERVICE_CONFIG, SERVICE_PARADESK };     // list of services
                 switch (data[0])
                 {
                     case 1:     // detect: detect reply
                         return new byte[] { 2, 0, adr, 0, 0, 0 }
                             .Concat(BitConverter.GetBytes(1000u + adr)).Concat(BitConverter.GetBytes(fw))
-                            .Concat(BitConverter.GetBytes((ushort)((1 << SERVICE_CONFIG) | (1 << SERVICE_PARADESK))))
+                            .Concat(BitConverter.GetBytes(Services))
                             .Concat(BitConverter.GetBytes(0u)).Concat(BitConverter.GetBytes(0u)).ToArray();
                     case 8:     // image header
                         return new byte[] { 8, 0 }.Concat(Encoding.ASCII.GetBytes(string.Format("ID={0}\0IMG={1}\0VERS={2}.{3:D2}\0", id, img, fw / 100, fw % 100))).ToArray();
                 }
                 return null;
             }
-            Simulate();
+            if (opUnit == 0)
+                Simulate();
+            if (service == SERVICE_RS485_OU && opUnit != 0 && data.Length >= 1)
+                return OpUnitAnswer(data);
             if (service == SERVICE_PARADESK && data.Length == 2 && data[0] == 0 && (data[1] & 0xC0) == (PD32Protocol.PARA_EXT_CMD | PD32Protocol.PARA_READ_BLOCK))
             {
                 // block read: page of 16 entries {flash adr, mod, adr, value, description[24]}

@@ -117,6 +117,7 @@ namespace CYBERA
             this.toolStripStatusLabel = new System.Windows.Forms.ToolStripStatusLabel();
             this.opUnitTimer = new System.Windows.Forms.Timer(this.components);
             this.checkBox_CyclicRequest = new System.Windows.Forms.CheckBox();
+            this.button_CycRequest = new System.Windows.Forms.Button();
             this.TableLayoutPanelMain.SuspendLayout();
             this.tabControl_OpUnit.SuspendLayout();
             this.tabCOB.SuspendLayout();
@@ -1349,6 +1350,7 @@ namespace CYBERA
             this.tableLayoutPanel_Buttons.Controls.Add(this.labelCyclicTime, 1, 0);
             this.tableLayoutPanel_Buttons.Controls.Add(this.button_RequestType, 0, 1);
             this.tableLayoutPanel_Buttons.Controls.Add(this.checkBox_CyclicRequest, 1, 1);
+            this.tableLayoutPanel_Buttons.Controls.Add(this.button_CycRequest, 2, 1);
             this.tableLayoutPanel_Buttons.Dock = System.Windows.Forms.DockStyle.Fill;
             this.tableLayoutPanel_Buttons.Location = new System.Drawing.Point(4, 13);
             this.tableLayoutPanel_Buttons.Margin = new System.Windows.Forms.Padding(0);
@@ -1421,6 +1423,14 @@ namespace CYBERA
             this.button_RequestType.UseVisualStyleBackColor = true;
             this.button_RequestType.Click += new System.EventHandler(this.button_RequestType_Click);
             // 
+            // button_CycRequest
+            // 
+            this.button_CycRequest.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+            this.button_CycRequest.Name = "button_CycRequest";
+            this.button_CycRequest.Text = "Single Cyclic Request";
+            this.button_CycRequest.UseVisualStyleBackColor = true;
+            this.button_CycRequest.Click += new System.EventHandler(this.button_CycRequest_Click);
+            // 
             // statusStrip1
             // 
             this.statusStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
@@ -1455,7 +1465,7 @@ namespace CYBERA
             this.checkBox_CyclicRequest.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
             this.checkBox_CyclicRequest.Appearance = System.Windows.Forms.Appearance.Button;
             this.checkBox_CyclicRequest.AutoSize = true;
-            this.tableLayoutPanel_Buttons.SetColumnSpan(this.checkBox_CyclicRequest, 2);
+            this.tableLayoutPanel_Buttons.SetColumnSpan(this.checkBox_CyclicRequest, 1);
             this.checkBox_CyclicRequest.Location = new System.Drawing.Point(163, 31);
             this.checkBox_CyclicRequest.Name = "checkBox_CyclicRequest";
             this.checkBox_CyclicRequest.Size = new System.Drawing.Size(204, 23);
@@ -1609,6 +1619,7 @@ namespace CYBERA
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;
         private System.Windows.Forms.Button buttonLcd2;
         private System.Windows.Forms.Button button_RequestType;
+        private System.Windows.Forms.Button button_CycRequest;
         private System.Windows.Forms.CheckBox checkBox_CyclicRequest;
     }
 }

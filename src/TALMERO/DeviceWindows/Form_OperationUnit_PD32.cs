@@ -276,6 +276,7 @@ namespace CYBERA
             checkBox_CyclicRequest.Checked = true;
             checkBox_CyclicRequest.Visible = (((int)settings.UserLevel) >= (int)USERLEVEL_E.UL_DEVELOPER) ? true : false;
             button_RequestType.Visible = (((int)settings.UserLevel) >= (int)USERLEVEL_E.UL_DEVELOPER) ? true : false;
+            button_CycRequest.Visible = button_RequestType.Visible;
         }
 
         public string WindowName()
