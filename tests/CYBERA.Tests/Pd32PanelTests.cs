@@ -67,5 +67,36 @@ namespace CYBERA.Tests
                 DetectionTests.StandIn("stop " + PORT);
             }
         }
+    
+        [Fact]
+        public void OperatingUnitReportsKeysAndPotentiometerOfACob()
+        {
+            const string PORT = "/dev/ttyUSB48";
+            DetectionTests.StandIn("start " + PORT + " pd32 adr=41 id=119 img=1100 fw=100 ou=cob");
+            ConcurrentQueue<MsgData> rx = new ConcurrentQueue<MsgData>();
+            Action<string, MsgData> receive = (port, msg) => rx.Enqueue(msg);
+            PD32Protocol pd32 = new PD32Protocol();
+            pd32.SetComWriteHandler(ComManager.Instance.Write);
+            try
+            {
+                Assert.True(ComManager.Instance.ConnectPort(PORT, PROTOCOL.PD32, receive));
+                PD32Protocol.P32OpUnitData data = new PD32Protocol.P32OpUnitData();
+                pd32.OU_CyclicRequest(PORT, 41);
+                Stopwatch t = Stopwatch.StartNew();
+                while (pd32.OU_ParseResponse(PORT, 41, ref data, p => rx.TryDequeue(out MsgData m) ? m : null) != 1)
+                {
+                    Assert.True(t.ElapsedMilliseconds < 2000, "no operating unit reply");
+                    Thread.Sleep(5);
+                }
+                Assert.Equal(PD32Protocol.RequestType.RT_CyclicRequest, data.requestType);
+                Assert.Equal(PD32Protocol.OperationUnitType.OUT_COB, data.opUnit);
+                Assert.InRange(data.cycCob.keyCode, 0, 5);
+            }
+            finally
+            {
+                ComManager.Instance.ReleasePort(PORT, receive);
+                DetectionTests.StandIn("stop " + PORT);
+            }
+        }
     }
 }
