@@ -152,7 +152,7 @@ namespace CYBERA.StandIn
                         return null;
                     string text = payload[0] == 0 ? name : string.Format("DEVICE_NAME={0};PROJECT_NAME={0};BUILD_CFG={1};{2}=V1.0;ID=1",
                         name, btlMode ? "BTL" : "APP", btlMode ? "BTL_INFO" : "APP_INFO");
-                    return new byte[] { payload[0], 0 }.Concat(Encoding.UTF8.GetBytes(text)).ToArray();
+                    return new byte[] { payload[0], TalmeroProtocol.DEVICE_INFO_STATUS.BTL_STATE_SW_RESET }.Concat(Encoding.UTF8.GetBytes(text)).ToArray();     // state: bootloader reachable by software reset
                 case 0x01:  // protocol version
                 case 0x08:
                     return ProtocolVersion;
