@@ -111,13 +111,11 @@ namespace CYBERA.StandIn
             List<byte[]> replies = new List<byte[]>();
             MsgData msg = new MsgData();
             consumed = 0;
-            byte[] buffer = rx.ToArray();
-            // the header carries the length: decode exactly one frame
-            if (buffer.Length < PD32Protocol.OVERHEAD_SIZE || buffer.Length < PD32Protocol.OVERHEAD_SIZE + buffer[2] + (buffer[3] << 8))
+            // the header carries the length: take exactly one frame, its checksum checked by the program's decoder
+            if (rx.Count < PD32Protocol.HEADER_SIZE || rx.Count < PD32Protocol.OVERHEAD_SIZE + rx[2] + (rx[3] << 8))
                 return replies;
-            byte[] frame = buffer.Take(PD32Protocol.OVERHEAD_SIZE + buffer[2] + (buffer[3] << 8)).ToArray();
-            consumed = frame.Length;
-            if (!codec.RxDecode(frame, ref msg, ref consumed) && frame.Length > PD32Protocol.OVERHEAD_SIZE)
+            byte[] frame = rx.Take(PD32Protocol.OVERHEAD_SIZE + rx[2] + (rx[3] << 8)).ToArray();
+            if (frame.Length > PD32Protocol.OVERHEAD_SIZE && !codec.RxDecode(frame, ref msg, ref consumed))
                 return replies;
             consumed = frame.Length;
             byte service = frame[0];

@@ -1,7 +1,3 @@
-using System;
-using System.Collections.Concurrent;
-using System.Diagnostics;
-using System.Threading;
 using Xunit;
 
 namespace CYBERA.Tests
@@ -32,23 +28,14 @@ namespace CYBERA.Tests
         public void ThirtyTwoBitValueIsWrittenAndReadAsHighAndLowWord()
         {
             const string PORT = "/dev/ttyUSB46";
-            DetectionTests.StandIn("start " + PORT + " pd16 adr=0 id=167 fw=105");
-            ConcurrentQueue<MsgData> rx = new ConcurrentQueue<MsgData>();
-            Action<string, MsgData> receive = (port, msg) => rx.Enqueue(msg);
             PD16Protocol pd16 = new PD16Protocol();
             pd16.SetComWriteHandler(ComManager.Instance.Write);
-            try
+            using (StandInPort device = new StandInPort(PORT, PROTOCOL.PD16, "pd16 adr=0 id=167 fw=105"))
             {
-                Assert.True(ComManager.Instance.ConnectPort(PORT, PROTOCOL.PD16, receive));
                 PD16Data Reply()
                 {
-                    Stopwatch t = Stopwatch.StartNew();
-                    PD16Data d;
-                    while (pd16.ParsePD16Response(PORT, out d, p => rx.TryDequeue(out MsgData m) ? m : null) != 1)
-                    {
-                        Assert.True(t.ElapsedMilliseconds < 2000, "no PD16 reply");
-                        Thread.Sleep(5);
-                    }
+                    PD16Data d = null;
+                    Assert.Equal(1, StandInPort.Wait(() => pd16.ParsePD16Response(PORT, out d, device.Next)));
                     return d;
                 }
 
@@ -63,11 +50,6 @@ namespace CYBERA.Tests
                 PD16Data lo = Reply();
                 Assert.Equal(PD16Protocol.PD16.MODE_32BIT_LO, lo.mode);
                 Assert.Equal(70000u, (hi.parValue << 16) + lo.parValue);
-            }
-            finally
-            {
-                ComManager.Instance.ReleasePort(PORT, receive);
-                DetectionTests.StandIn("stop " + PORT);
             }
         }
     }

@@ -1,8 +1,4 @@
-using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.Threading;
 using Xunit;
 
 namespace CYBERA.Tests
@@ -36,66 +32,38 @@ namespace CYBERA.Tests
         public void BlockReadPagesThroughAllParameters()
         {
             const string PORT = "/dev/ttyUSB47";
-            DetectionTests.StandIn("start " + PORT + " pd32 adr=35 id=4 img=200 fw=102");
-            ConcurrentQueue<MsgData> rx = new ConcurrentQueue<MsgData>();
-            Action<string, MsgData> receive = (port, msg) => rx.Enqueue(msg);
             PD32Protocol pd32 = new PD32Protocol();
             pd32.SetComWriteHandler(ComManager.Instance.Write);
-            try
+            using (StandInPort device = new StandInPort(PORT, PROTOCOL.PD32, "pd32 adr=35 id=4 img=200 fw=102"))
             {
-                Assert.True(ComManager.Instance.ConnectPort(PORT, PROTOCOL.PD32, receive));
                 SortedList<int, PD32Protocol.ParaStruct> block = new SortedList<int, PD32Protocol.ParaStruct>();
                 int result = 3;
                 for (byte page = 0; result == 3; page++)
                 {
                     pd32.SendReadParaBlock(PORT, 35, page);
-                    Stopwatch t = Stopwatch.StartNew();
-                    while ((result = pd32.ReceiveParaBlock(PORT, 35, ref block, p => rx.TryDequeue(out MsgData m) ? m : null)) == 0)
-                    {
-                        Assert.True(t.ElapsedMilliseconds < 2000, "no block reply");
-                        Thread.Sleep(5);
-                    }
+                    result = StandInPort.Wait(() => pd32.ReceiveParaBlock(PORT, 35, ref block, device.Next));
                 }
                 Assert.Equal(1, result);
                 Assert.Equal(22, block.Count);                       // two pages: 16 + 6
                 Assert.Equal(4u, block[0].value);                    // (0,0) device id
                 Assert.Equal("Speed setpoint", block[1000].description);
             }
-            finally
-            {
-                ComManager.Instance.ReleasePort(PORT, receive);
-                DetectionTests.StandIn("stop " + PORT);
-            }
         }
-    
+
         [Fact]
         public void OperatingUnitReportsKeysAndPotentiometerOfACob()
         {
             const string PORT = "/dev/ttyUSB48";
-            DetectionTests.StandIn("start " + PORT + " pd32 adr=41 id=119 img=1100 fw=100 ou=cob");
-            ConcurrentQueue<MsgData> rx = new ConcurrentQueue<MsgData>();
-            Action<string, MsgData> receive = (port, msg) => rx.Enqueue(msg);
             PD32Protocol pd32 = new PD32Protocol();
             pd32.SetComWriteHandler(ComManager.Instance.Write);
-            try
+            using (StandInPort device = new StandInPort(PORT, PROTOCOL.PD32, "pd32 adr=41 id=119 img=1100 fw=100 ou=cob"))
             {
-                Assert.True(ComManager.Instance.ConnectPort(PORT, PROTOCOL.PD32, receive));
                 PD32Protocol.P32OpUnitData data = new PD32Protocol.P32OpUnitData();
                 pd32.OU_CyclicRequest(PORT, 41);
-                Stopwatch t = Stopwatch.StartNew();
-                while (pd32.OU_ParseResponse(PORT, 41, ref data, p => rx.TryDequeue(out MsgData m) ? m : null) != 1)
-                {
-                    Assert.True(t.ElapsedMilliseconds < 2000, "no operating unit reply");
-                    Thread.Sleep(5);
-                }
+                Assert.Equal(1, StandInPort.Wait(() => pd32.OU_ParseResponse(PORT, 41, ref data, device.Next)));
                 Assert.Equal(PD32Protocol.RequestType.RT_CyclicRequest, data.requestType);
                 Assert.Equal(PD32Protocol.OperationUnitType.OUT_COB, data.opUnit);
                 Assert.InRange(data.cycCob.keyCode, 0, 5);
-            }
-            finally
-            {
-                ComManager.Instance.ReleasePort(PORT, receive);
-                DetectionTests.StandIn("stop " + PORT);
             }
         }
     }

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Concurrent;
-using System.Diagnostics;
 using System.Threading;
 using Xunit;
 
@@ -12,34 +10,18 @@ namespace CYBERA.Tests
         const string PORT = "/dev/ttyUSB45";
         const byte ADR = 1;
         readonly TalmeroProtocol talmero = new TalmeroProtocol();
-        readonly ConcurrentQueue<MsgData> rx = new ConcurrentQueue<MsgData>();
+        readonly StandInPort device = new StandInPort(PORT, PROTOCOL.TALMERO, "talmero adr=1 name=SP01100");
 
         public TalmeroPanelTests()
         {
-            DetectionTests.StandIn("start " + PORT + " talmero adr=1 name=SP01100");
             talmero.SetComWriteHandler(ComManager.Instance.Write);
-            Assert.True(ComManager.Instance.ConnectPort(PORT, PROTOCOL.TALMERO, Receive));
         }
 
-        public void Dispose()
-        {
-            ComManager.Instance.ReleasePort(PORT, Receive);
-            DetectionTests.StandIn("stop " + PORT);
-        }
+        public void Dispose() => device.Dispose();
 
-        void Receive(string port, MsgData msg) => rx.Enqueue(msg);
+        MsgData Next() => device.Next();
 
-        MsgData Next() => rx.TryDequeue(out MsgData m) ? m : null;
-
-        // waits for a reply the way the panel's state machine does
-        int Wait(Func<int> read)
-        {
-            Stopwatch t = Stopwatch.StartNew();
-            int r;
-            while ((r = read()) == MSG_RESULT.MSG_TIMEOUT && t.ElapsedMilliseconds < 2000)
-                Thread.Sleep(5);
-            return r;
-        }
+        static int Wait(Func<int> read) => StandInPort.Wait(read);
 
         Parameter[] ReadAllProperties()
         {
