@@ -1274,7 +1274,12 @@ namespace CYBERA
             }
 
             /* add cyclic parameter to list. better performance and don't always sending read request */
-            if ((Para.parPD16_32.akfFlags & 0x0100) != 0)
+            if ((Para.parPD16_32.akfFlags & PD32MCG.MCG_FLAG.FAILURE) != 0)
+            {
+                failureList.Add(Para.parPD16_32.id, Para);
+                cycList.Add(new CycList(Para.parPD16_32.parMod, Para.parData.ParAddr, Para.parData.ParIdx));
+            }
+            else if ((Para.parPD16_32.akfFlags & 0x0100) != 0)
             {
                 Para.CyclicUpdate = true;
                 Para.viewPermission = Para.writePermission;

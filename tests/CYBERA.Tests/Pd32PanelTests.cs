@@ -18,6 +18,8 @@ namespace CYBERA.Tests
             Assert.Equal("Operating mode", basic.GetParameter(1002).name);
             Assert.Equal(DType.Enum, basic.GetParameter(1002).dataType);
             Assert.Equal(PD32MCG.MCG_PERMISSION.NO_VIEW, basic.GetParameter(1004).permission);
+            Assert.True(basic.GetProperties(2001, PD32MCG.MCG_FLAG.MEASURE));      // watch window
+            Assert.True(basic.GetProperties(2002, PD32MCG.MCG_FLAG.FAILURE));      // error window
             Assert.True(basic.Value2Digits(1003, "-33", out uint digits));
             Assert.Equal(unchecked((uint)-33), digits);
 
