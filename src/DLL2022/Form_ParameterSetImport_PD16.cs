@@ -114,6 +114,7 @@ namespace CYBERA
             ParameterTable.Columns.Add(COL_COMP_STATE, typeof(ParImpCompare));
             ParameterTable.Columns.Add(COL_GRP_HEADER, typeof(bool));
             ParameterTable.Columns.Add(COL_DIFF_DIGITS, typeof(bool));
+            ParaDataGridView.AllowUserToAddRows = false;
             ParaDataGridView.DataSource = ParameterTable;
             ParaDataGridView.Columns[COL_WRITE].ReadOnly = true;
             ParaDataGridView.Columns[COL_ADDRESS].ReadOnly = true;
@@ -136,7 +137,6 @@ namespace CYBERA
             ParaDataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
             ParaDataGridView.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
             ParaDataGridView.RowHeadersVisible = false;
-            ParaDataGridView.AllowUserToAddRows = false;
             ParaDataGridView.MouseHover += ParamTable_MouseHover;
             ParaDataGridView.DefaultCellStyle.SelectionBackColor = ParaDataGridView.DefaultCellStyle.BackColor;
             ParaDataGridView.DefaultCellStyle.SelectionForeColor = ParaDataGridView.DefaultCellStyle.ForeColor;
@@ -413,6 +413,7 @@ namespace CYBERA
                 //build ImportStructure
                 if (par.parData.DataType == DType.GroupHeadline)
                 {
+                    importEntry = new ParameterImport_PD16();    // the previous entry is in importList already
                     importEntry.devGrpHeader = true;
                     importEntry.devParIdx = par.parData.ParIdx;
                     importEntry.devParAdr = par.parData.ParAddr;

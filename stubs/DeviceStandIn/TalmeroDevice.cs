@@ -108,7 +108,7 @@ namespace CYBERA.StandIn
         // stores a written value, or refuses it with the protocol's error
         void Write(TalmeroParameter par, byte mode, DType type, byte[] data)
         {
-            if (par.access != (ushort)ACCESS_RIGHTS.WRITE && par.access != 0xFFC0)
+            if ((par.access & (ushort)EAccessRights.writeAll) == 0)
                 throw new DeviceError(TalmeroProtocol.ERROR.WRITE_DENIED);
             if (type != par.type)
                 throw new DeviceError(TalmeroProtocol.ERROR.DATA_TYPE_INVALID);

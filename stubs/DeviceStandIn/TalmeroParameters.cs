@@ -71,12 +71,12 @@ namespace CYBERA.StandIn
             return r.ToArray();
         }
 
-        const ushort VIEW = (ushort)ACCESS_RIGHTS.VIEW, WRITE = (ushort)ACCESS_RIGHTS.WRITE, EXPERT = 0xFFC0;
+        const ushort VIEW = (ushort)ACCESS_RIGHTS.VIEW, WRITE = (ushort)ACCESS_RIGHTS.WRITE, EXPERT = 0xFFC0, PRODUCTION = 0xF555;
 
         static TalmeroParameter P(DType t, string name, ushort access, double value = 0, double min = 0, double max = 0, string unit = "", byte decimals = 0)
         {
             CElement c = t == DType.Bool ? CElement.CheckBox : t == DType.Enum ? CElement.DropDownList : t == DType.GroupHeadline ? CElement.Label : CElement.TextBox;
-            return new TalmeroParameter { type = t, name = name, access = access, value = value, min = min, max = max, unit = unit, decimals = decimals, control = access == WRITE || access == EXPERT ? c : CElement.Label };
+            return new TalmeroParameter { type = t, name = name, access = access, value = value, min = min, max = max, unit = unit, decimals = decimals, control = access == WRITE || access == EXPERT || access == PRODUCTION ? c : CElement.Label };
         }
 
         public static readonly string[] EnumStrings = { "Off", "Manual", "Auto", "Idle", "Running", "Fault" };
@@ -87,7 +87,9 @@ namespace CYBERA.StandIn
             {
                 P(DType.GroupHeadline, "Device", VIEW),
                 new TalmeroParameter { type = DType.String, name = "Device name", access = VIEW, control = CElement.Label, text = deviceName },
-                P(DType.U32, "Serial number", VIEW, 12345),
+                P(DType.U32, "HW version", PRODUCTION, 3, 0, 255),
+                P(DType.U32, "HW variant", PRODUCTION, 1, 0, 255),
+                P(DType.U32, "Serial number", PRODUCTION, 12345, 0, uint.MaxValue),
                 P(DType.Time, "Operating time", VIEW, 0, 0, uint.MaxValue, "s"),
                 P(DType.GroupHeadline, "Settings", VIEW),
                 P(DType.U32, "Speed setpoint", WRITE, 1500, 0, 3000, "rpm"),
@@ -112,9 +114,11 @@ namespace CYBERA.StandIn
             t.First(p => p.name == "Current").signal = s => Math.Round(500 * Math.Sin(s / 2));
             t.First(p => p.name == "Running").signal = s => Math.Floor(s / 5) % 2;
             t.First(p => p.name == "State").signal = s => 3 + Math.Floor(s / 5) % 2;
+            // the device group at the addresses the import and the factory writer use (serial number 0x30, HW version 0x20, variant 0x21)
+            ushort[] deviceGroup = { 0x1E, 0x1F, 0x20, 0x21, 0x30, 0x31 };
             for (int i = 0; i < t.Count; i++)
             {
-                t[i].addr = (ushort)(100 + i);
+                t[i].addr = i < deviceGroup.Length ? deviceGroup[i] : (ushort)(100 + i);
                 t[i].cyclic = t[i].signal != null;
             }
             return t;

@@ -105,6 +105,7 @@ namespace CYBERA
             this.ParameterTable.Columns.Add("CompState", typeof(ParImpCompare));
             this.ParameterTable.Columns.Add("GrpHeader", typeof(bool));
 
+            this.ParaDataGridView.AllowUserToAddRows = false;
             this.ParaDataGridView.DataSource = this.ParameterTable;
             this.ParaDataGridView.Columns["Write"].ReadOnly = true;
             this.ParaDataGridView.Columns["Address"].ReadOnly = true;
@@ -126,7 +127,6 @@ namespace CYBERA
             this.ParaDataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
             this.ParaDataGridView.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
             this.ParaDataGridView.RowHeadersVisible = false;
-            this.ParaDataGridView.AllowUserToAddRows = false;
             this.ParaDataGridView.MouseHover += new EventHandler(ParamTable_MouseHover);
             this.ParaDataGridView.DefaultCellStyle.SelectionBackColor = this.ParaDataGridView.DefaultCellStyle.BackColor;
             this.ParaDataGridView.DefaultCellStyle.SelectionForeColor = this.ParaDataGridView.DefaultCellStyle.ForeColor;

@@ -128,6 +128,7 @@ namespace CYBERA
             ParameterTable.Columns.Add("CompState", typeof(ParImpCompare));
             ParameterTable.Columns.Add("GrpHeader", typeof(bool));
 
+            ParaDataGridView.AllowUserToAddRows = false;
             ParaDataGridView.DataSource = ParameterTable;
             ParaDataGridView.Columns["Write"].ReadOnly = true;
             ParaDataGridView.Columns["Address"].ReadOnly = true;
@@ -150,7 +151,6 @@ namespace CYBERA
             ParaDataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
             ParaDataGridView.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
             ParaDataGridView.RowHeadersVisible = false;
-            ParaDataGridView.AllowUserToAddRows = false;
             ParaDataGridView.MouseHover += new EventHandler(ParamTable_MouseHover);
             ParaDataGridView.DefaultCellStyle.SelectionBackColor = ParaDataGridView.DefaultCellStyle.BackColor;
             ParaDataGridView.DefaultCellStyle.SelectionForeColor = ParaDataGridView.DefaultCellStyle.ForeColor;
@@ -441,6 +441,7 @@ namespace CYBERA
                 }
                 if (param.parData.DataType == DType.GroupHeadline)
                 {
+                    paramImp = new ParameterImport();    // the previous entry is in importList already
                     paramImp.devGrpHeader = true;
                     paramImp.devParAdr = param.parData.ParAddr;
                     paramImp.devParName = param.parData.Name;
