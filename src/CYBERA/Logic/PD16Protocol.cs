@@ -28,9 +28,9 @@ namespace CYBERA
         public enum PD16 : byte
         {
             MODE_16BIT = 0,
-            MODE_32BIT = 1,
             MODE_32BIT_HI = 2,
-            MODE_32BIT_LO = 3
+            MODE_32BIT_LO = 3,
+            MODE_32BIT = MODE_32BIT_HI      // a 32-bit write starts with the high word; the reply asks for the low word
         }
 
         public enum RECV_RESULT
