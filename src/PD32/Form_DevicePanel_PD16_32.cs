@@ -1276,6 +1276,7 @@ namespace CYBERA
             /* add cyclic parameter to list. better performance and don't always sending read request */
             if ((Para.parPD16_32.akfFlags & PD32MCG.MCG_FLAG.FAILURE) != 0)
             {
+                Para.viewPermission = false;
                 failureList.Add(Para.parPD16_32.id, Para);
                 cycList.Add(new CycList(Para.parPD16_32.parMod, Para.parData.ParAddr, Para.parData.ParIdx));
             }

@@ -14,7 +14,7 @@ namespace CYBERA.Tests
             Settings.Instance.UserLevel = USERLEVEL_E.UL_BASIC;
             PD32MCG basic = new PD32MCG(MCG_ID);
             Assert.True(basic.Open(1, out string error), error);
-            Assert.Equal("BSG", basic.DeviceName);
+            Assert.Equal("BSG_4", basic.DeviceName);
             Assert.Equal("Operating mode", basic.GetParameter(1002).name);
             Assert.Equal(DType.Enum, basic.GetParameter(1002).dataType);
             Assert.Equal(PD32MCG.MCG_PERMISSION.NO_VIEW, basic.GetParameter(1004).permission);

@@ -1,0 +1,58 @@
+using System.IO;
+using Xunit;
+
+namespace CYBERA.Tests
+{
+    // parameter set files as the panels' Export writes them and the Import windows read them
+    public class ParameterSetTests
+    {
+        [Fact]
+        public void MpsWrittenByTheProgramIsReadBackWithItsValuesAndAcceptedVersion()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "talmero-test.mps");
+            GenParameterSet written = new GenParameterSet();
+            written.paramFile.device = "SP01100";
+            written.paramFile.serialNumbers = "100,200-210";
+            written.parameter = new[] { new Parameter { parData = new ParSet { ParAddr = 0x69, DataType = DType.U32, ValueU32 = 1500 } } };
+            new TalmeroMPS().Save(file, false, written);
+
+            GenParameterSet read = new GenParameterSet();
+            string name = null;
+            Assert.Equal(System.Windows.Forms.DialogResult.OK, new TalmeroMPS().Read(ref name, ref read, file));
+            Assert.Equal("SP01100", read.paramFile.device);
+            Assert.Equal(1500u, read.parameter[0].parData.ValueU32);
+            XmlParamData data = new XmlParamData { MEDIversion = read.paramFile.MEDIversion, serialNumbers = read.paramFile.serialNumbers };
+            Assert.True(int.Parse(data.MEDIversion.Split('.')[0]) >= 2);      // XmlParamData.CheckFormat refuses files below 2
+            Assert.Contains(205u, data.SerialNumbers());
+            Assert.DoesNotContain(12345u, data.SerialNumbers());                 // the import's SN_MISMATCH
+        }
+
+        [Fact]
+        public void ApfAsExportedIsReadAndAHandEditedOneFailsTheChecksum()
+        {
+            PD16AKF akf = new PD16AKF(167 * 1000000 + 105 * 100);
+            Assert.True(akf.Open(0));
+            // lines as Form_ParameterSetExport_PD16 wrote them for the stand-in's device
+            string[] lines = { "ParaDesk_Parameter-File", "", "[Kennung]", akf.DeviceName, "167", akf.GetPFiles()[0], "81574", "",
+                "[Liste]", "1\t167", "2\t105", "3\t2", "10\t1500", "11\t50", "12\t1", "13\t65526", "18\t2500", "", "[Text]", "created by TALMERO", "" };
+            string file = Path.Combine(Path.GetTempPath(), "talmero-test.apf");
+            File.WriteAllLines(file, lines);
+            Assert.True(new PD16APF(file).Open(out string result), result);
+
+            lines[12] = "10\t1600";
+            File.WriteAllLines(file, lines);
+            Assert.False(new PD16APF(file).Open(out result));
+            Assert.Equal("wrong checksum", result);
+        }
+
+        [Fact]
+        public void MprOfTheShippedMcgMatchesTheDeviceItIsFor()
+        {
+            PD32MCG mcg = new PD32MCG(4 * 1000000 + 102 * 100);
+            Assert.True(mcg.Open(0, out string error), error);
+            PD32Protocol pd32 = new PD32Protocol();
+            Assert.True(pd32.CheckMatchingMcgDeviceName("SP01165", mcg.DeviceName));    // the .mpr carries the MCG's device name
+            Assert.False(pd32.CheckMatchingMcgDeviceName("SP01081", mcg.DeviceName));
+        }
+    }
+}
