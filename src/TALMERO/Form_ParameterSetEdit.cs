@@ -380,6 +380,7 @@ namespace CYBERA
                 if (ParamGroupTable[i] != null) ParamGroupTable[i].Visible = false;
             }
             ParamGroupTable[TableIndex].Visible = true;
+            tableLayoutPanel_Parameter.Controls.SetChildIndex(ParamGroupTable[TableIndex], 0);    // first to take cell (1,0): Mono's layout keeps cells for hidden tables
 
             for (int i = 0; i < paramData.Length; i++)
             {

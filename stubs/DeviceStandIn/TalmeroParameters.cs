@@ -42,7 +42,7 @@ namespace CYBERA.StandIn
             List<byte> r = new List<byte> { (byte)type, (byte)control };
             r.AddRange(BitConverter.GetBytes(access));
             r.Add(0);                                   // saveNVM
-            r.Add((byte)(cyclic ? 1 : 0));
+            r.Add((byte)((cyclic ? 1 : 0) | (access == WRITE ? 2 : 0)));     // bit 1: default import (the user settings)
             r.AddRange(BitConverter.GetBytes(addr));
             switch (type)
             {
@@ -87,7 +87,7 @@ namespace CYBERA.StandIn
             {
                 P(DType.GroupHeadline, "Device", VIEW),
                 new TalmeroParameter { type = DType.String, name = "Device name", access = VIEW, control = CElement.Label, text = deviceName },
-                P(DType.U32, "HW version", PRODUCTION, 3, 0, 255),
+                new TalmeroParameter { type = DType.String, name = "HW version", access = PRODUCTION, control = CElement.TextBox, text = "3" },
                 P(DType.U32, "HW variant", PRODUCTION, 1, 0, 255),
                 P(DType.U32, "Serial number", PRODUCTION, 12345, 0, uint.MaxValue),
                 P(DType.Time, "Operating time", VIEW, 0, 0, uint.MaxValue, "s"),

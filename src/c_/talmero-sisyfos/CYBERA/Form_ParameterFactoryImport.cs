@@ -134,15 +134,15 @@ namespace CYBERA
 
             checkBox_SN.Text = "[" + SERIAL_NUMBER_INDEX.ToString("X04") + "] Serial Number";
             checkBox_SN.Tag = SERIAL_NUMBER_INDEX;
-            checkBox_SN.Checked = true;
+            checkBox_SN.CheckState = CheckState.Checked;     // raises CheckStateChanged under Mono too
 
             checkBox_HwVersion.Text = "[" + HW_VERSION_INDEX.ToString("X04") + "] HW Version";
             checkBox_HwVersion.Tag = HW_VERSION_INDEX;
-            checkBox_HwVersion.Checked = true;
+            checkBox_HwVersion.CheckState = CheckState.Checked;     // raises CheckStateChanged under Mono too
 
             checkBox_HwVariant.Text = "[" + HW_VARIANT_INDEX.ToString("X04") + "] HW Variant";
             checkBox_HwVariant.Tag = HW_VARIANT_INDEX;
-            checkBox_HwVariant.Checked = true;
+            checkBox_HwVariant.CheckState = CheckState.Checked;     // raises CheckStateChanged under Mono too
 
             textBox_SN.Tag = SERIAL_NUMBER_INDEX;
             textBox_HwVersion.Tag = HW_VERSION_INDEX;
@@ -307,7 +307,7 @@ namespace CYBERA
                         buttonSelectParameterFile.Enabled = false;
                         grpBoxFactoryParameter.Enabled = false;
                         parWrIdx = 0;
-                        parWriteCnt = 1;
+                        parWriteCnt = 0;
                         progressBar.Maximum = this.par2bWritten;
                         progressBar.Value = 0;
 
