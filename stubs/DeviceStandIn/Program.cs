@@ -4,6 +4,7 @@
 //   DeviceStandIn.exe talmero adr=1 name=SP01100 [mode=btl]
 //   DeviceStandIn.exe pd16 adr=0 id=1234 fw=105 hw=2 [mode=btl]      (adr 0: RS-232, else RS-485 bus address)
 //   DeviceStandIn.exe pd32 adr=35 id=4 img=200 fw=102 [ou=cob|ecob]      (ou: an operating unit answers at this address)
+//   DeviceStandIn.exe fieldbus role=device|netx dev=sp01075|sp01262 [cycle=ms]     (NetX90 link, see FieldbusDevice.cs)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,6 +16,13 @@ namespace CYBERA.StandIn
     {
         // decodes what it can from the buffer and returns the replies; consumed = bytes used
         List<byte[]> Handle(List<byte> rx, out int consumed);
+    }
+
+    // a side that also sends by itself, every Cycle ms
+    public interface ICyclic
+    {
+        int Cycle { get; }
+        byte[] Tick();
     }
 
     public static class Program
@@ -45,8 +53,18 @@ namespace CYBERA.StandIn
                 case "talmero": return new TalmeroDevice((byte)Num(a, "adr", 1), a.TryGetValue("name", out string n) ? n : "SP01100", btl);
                 case "pd16": return new Pd16Device((byte)Num(a, "adr", 0), (ushort)Num(a, "id", 167), (ushort)Num(a, "fw", 105), (ushort)Num(a, "hw", 2), btl);
                 case "pd32": return new Pd32Device((byte)Num(a, "adr", 35), Num(a, "id", 4), Num(a, "img", 200), (ushort)Num(a, "fw", 102), a.TryGetValue("ou", out string ou) ? ou : "");
+                case "fieldbus":
+                    bool netx = a.TryGetValue("role", out string r) && r == "netx";
+                    return new FieldbusDevice(netx, a.TryGetValue("dev", out string d) && d == "sp01262", (int)Num(a, "cycle", netx ? 500u : 0u));
             }
-            throw new ArgumentException("protocol talmero, pd16 or pd32");
+            throw new ArgumentException("protocol talmero, pd16, pd32 or fieldbus");
+        }
+
+        static void Send(Stream output, byte[] frame)
+        {
+            Log("TX " + Hex(frame));
+            output.Write(frame, 0, frame.Length);
+            output.Flush();
         }
 
         public static int Main(string[] args)
@@ -58,6 +76,16 @@ namespace CYBERA.StandIn
             byte[] buffer = new byte[4096];
             DateTime lastRx = DateTime.MinValue;
             Log("stand-in " + string.Join(" ", args));
+            if (device is ICyclic cyclic && cyclic.Cycle > 0)
+                new System.Threading.Thread(() =>
+                {
+                    while (true)
+                    {
+                        System.Threading.Thread.Sleep(cyclic.Cycle);
+                        lock (output)
+                            Send(output, cyclic.Tick());
+                    }
+                }) { IsBackground = true }.Start();
             int n;
             while ((n = input.Read(buffer, 0, buffer.Length)) > 0)
             {
@@ -70,12 +98,9 @@ namespace CYBERA.StandIn
                 int consumed;
                 do
                 {
-                    foreach (byte[] reply in device.Handle(rx, out consumed))
-                    {
-                        Log("TX " + Hex(reply));
-                        output.Write(reply, 0, reply.Length);
-                        output.Flush();
-                    }
+                    lock (output)
+                        foreach (byte[] reply in device.Handle(rx, out consumed))
+                            Send(output, reply);
                     rx.RemoveRange(0, Math.Min(consumed, rx.Count));
                 }
                 while (consumed > 0 && rx.Count > 0);
