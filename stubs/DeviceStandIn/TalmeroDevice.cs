@@ -15,14 +15,18 @@ namespace CYBERA.StandIn
         readonly string name;
         readonly List<TalmeroParameter> table;
         readonly DateTime start = DateTime.Now;
+        readonly string imageFile;                          // where the received firmware image is written, if named
+        readonly List<byte> image = new List<byte>();
+        uint nextSeq;
         bool btlMode;
 
-        public TalmeroDevice(byte adr, string name, bool btl)
+        public TalmeroDevice(byte adr, string name, bool btl, string imageFile = null)
         {
             this.adr = adr;
             this.name = name;
             table = TalmeroParameter.Table(name);
             btlMode = btl;
+            this.imageFile = imageFile;
         }
 
         public static byte[] Frame(byte dst, byte src, byte ftype, IEnumerable<byte> payload)
@@ -138,10 +142,36 @@ namespace CYBERA.StandIn
         {
             int idx;
             List<byte> r = new List<byte>();
-            if (btlMode && ftype < 0xE0)
+            if (btlMode ? ftype < 0xE0 && ftype != 0x08 : ftype > 0xE1)
                 return null;
             switch (ftype)
             {
+                case 0xE0:  // start the bootloader: from now on it answers at its own address
+                    if (btlMode)
+                        return null;
+                    btlMode = true;
+                    Program.Log("bootloader started");
+                    return new[] { BTL_ADR };
+                case 0xE3:  // device name of the firmware file
+                    return new[] { Encoding.UTF8.GetString(payload) == name ? TalmeroProtocol.BTL_OK : TalmeroProtocol.BTL_WRONG_DEVICE };
+                case 0xE4:  // erase
+                    image.Clear();
+                    nextSeq = 0;
+                    return new[] { TalmeroProtocol.BTL_OK };
+                case 0xE5:  // write block [u32 seq, data], in sequence
+                    if (BitConverter.ToUInt32(payload, 0) != nextSeq)
+                        return new[] { TalmeroProtocol.BTL_WRONG_WR_SEQ_NR };
+                    image.AddRange(payload.Skip(4));
+                    nextSeq++;
+                    return new[] { TalmeroProtocol.BTL_OK };
+                case 0xE6:  // complete [u32 block count]: back to the application
+                    if (BitConverter.ToUInt32(payload, 0) != nextSeq)
+                        return new[] { TalmeroProtocol.BTL_WRONG_WR_SEQ_NR };
+                    Program.Log(string.Format("image received: {0} blocks, {1} bytes", nextSeq, image.Count));
+                    if (imageFile != null)
+                        System.IO.File.WriteAllBytes(imageFile, image.ToArray());
+                    btlMode = false;
+                    return new[] { TalmeroProtocol.BTL_OK };
                 case 0x00:  // address ping
                     return btlMode ? null : new byte[0];
                 case 0xE1:  // bootloader ping
