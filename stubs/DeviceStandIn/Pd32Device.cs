@@ -9,6 +9,7 @@ namespace CYBERA.StandIn
     public class Pd32Device : IDevice
     {
         const byte SERVICE_CONFIG = 0x00;
+        const byte SERVICE_BOOTLOADER = 0x01;
         const byte SERVICE_PARADESK = 0x02;
         const byte SERVICE_RS485_OU = 0x0A;
         const byte REPLY = 0x80;
@@ -16,7 +17,12 @@ namespace CYBERA.StandIn
         readonly byte adr;
         readonly uint id;
         readonly uint img;
-        readonly ushort fw;
+        ushort fw;
+        bool btlMode;
+        readonly string imageFile;                  // where a received firmware image is written, if named
+        readonly List<byte> image = new List<byte>();
+        const uint APPL_START = 0x08004000, APPL_MAX = 0x3C000, PAGE = 512;
+        const uint BTL_IMG = 904;                   // image number of the operating units' bootloader in PD32Protocol's device table
         readonly SortedDictionary<uint, uint> memory = new SortedDictionary<uint, uint>();     // (module << 16) | address
         readonly Dictionary<uint, string> descriptions = new Dictionary<uint, string>();
         readonly DateTime start = DateTime.Now;
@@ -24,8 +30,9 @@ namespace CYBERA.StandIn
         readonly byte opUnit;       // operating unit behind this address: 0x81 COB, 0x82 ECOB, 0 none
         readonly Dictionary<byte, string> opUnitState = new Dictionary<byte, string>();
 
-        public Pd32Device(byte adr, uint id, uint img, ushort fw, string ou)
+        public Pd32Device(byte adr, uint id, uint img, ushort fw, string ou, string imageFile = null)
         {
+            this.imageFile = imageFile;
             this.adr = adr;
             this.id = id;
             this.img = img;
@@ -57,7 +64,8 @@ namespace CYBERA.StandIn
             descriptions[(mod << 16) | adr] = description;
         }
 
-        ushort Services => (ushort)((1 << SERVICE_CONFIG) | (1 << SERVICE_PARADESK) | (opUnit != 0 ? 1 << SERVICE_RS485_OU : 0));
+        ushort Services => (ushort)(btlMode ? (1 << SERVICE_CONFIG) | (1 << SERVICE_BOOTLOADER)
+            : (1 << SERVICE_CONFIG) | (1 << SERVICE_PARADESK) | (opUnit != 0 ? 1 << SERVICE_RS485_OU : 0));
 
         // operating unit requests: keys and potentiometer change over time, settings are kept
         byte[] OpUnitAnswer(byte[] data)
@@ -87,6 +95,48 @@ namespace CYBERA.StandIn
                     break;
             }
             return r.ToArray();
+        }
+
+        // bootloader commands: info, erase, page writes in address order, verify, start the application
+        byte[] Bootloader(byte[] data)
+        {
+            PD32Protocol.BL_ERROR error = PD32Protocol.BL_ERROR.NO_ERROR;
+            switch ((PD32Protocol.BL_CMD)data[0])
+            {
+                case PD32Protocol.BL_CMD.BL_INFO:
+                    return new byte[] { data[0], 0, 1, 0 }.Concat(Encoding.ASCII.GetBytes("Dec 10 2026 12:00:00"))
+                        .Concat(new uint[] { 0x413, 0x410FC241, 0x40000, 0x08000000, 0x4000, APPL_START, APPL_MAX, 0x08040000, 0x800 }.SelectMany(BitConverter.GetBytes)).ToArray();
+                case PD32Protocol.BL_CMD.BL_ER_FLASH:
+                    image.Clear();
+                    break;
+                case PD32Protocol.BL_CMD.BL_WR_FLASH:
+                    if (BitConverter.ToUInt32(data, 4) != APPL_START + image.Count)
+                        error = PD32Protocol.BL_ERROR.E_ADDRESS_ALIGNMENT;
+                    else if (data.Length - 8 != PAGE)
+                        error = PD32Protocol.BL_ERROR.E_PAGESIZE;
+                    else
+                        image.AddRange(data.Skip(8));
+                    break;
+                case PD32Protocol.BL_CMD.BL_VERIFY:
+                    break;
+                case PD32Protocol.BL_CMD.BL_START_APP:
+                    string text = Encoding.ASCII.GetString(image.ToArray());
+                    int vers = text.IndexOf(":VERS=");
+                    if (vers < 0)
+                        error = PD32Protocol.BL_ERROR.E_NO_APP;
+                    else
+                    {
+                        string[] v = text.Substring(vers + 6, text.IndexOf('\0', vers) - vers - 6).Split('.');
+                        fw = (ushort)(uint.Parse(v[0]) * 100 + uint.Parse(v[1]));
+                        memory[1] = fw;
+                        Program.Log(string.Format("image received: {0} bytes, version {1}", image.Count, fw));
+                        if (imageFile != null)
+                            System.IO.File.WriteAllBytes(imageFile, image.ToArray());
+                        btlMode = false;
+                    }
+                    break;
+            }
+            return new[] { data[0], (byte)error };
         }
 
         // measured values change over time
@@ -142,11 +192,17 @@ namespace CYBERA.StandIn
                             .Concat(BitConverter.GetBytes(1000u + adr)).Concat(BitConverter.GetBytes(fw))
                             .Concat(BitConverter.GetBytes(Services))
                             .Concat(BitConverter.GetBytes(0u)).Concat(BitConverter.GetBytes(0u)).ToArray();
+                    case 6:     // start the bootloader (no reply)
+                        btlMode = true;
+                        Program.Log("bootloader started");
+                        return null;
                     case 8:     // image header
-                        return new byte[] { 8, 0 }.Concat(Encoding.ASCII.GetBytes(string.Format("ID={0}\0IMG={1}\0VERS={2}.{3:D2}\0", id, img, fw / 100, fw % 100))).ToArray();
+                        return new byte[] { 8, 0 }.Concat(Encoding.ASCII.GetBytes(string.Format("ID={0}\0IMG={1}\0VERS={2}.{3:D2}\0", id, btlMode ? BTL_IMG : img, fw / 100, fw % 100))).ToArray();
                 }
                 return null;
             }
+            if (btlMode)
+                return service == SERVICE_BOOTLOADER && data.Length >= 2 ? Bootloader(data) : null;
             if (opUnit == 0)
                 Simulate();
             if (service == SERVICE_RS485_OU && opUnit != 0 && data.Length >= 1)

@@ -150,6 +150,7 @@ namespace CYBERA.StandIn
                     if (btlMode)
                         return null;
                     btlMode = true;
+                    nextSeq = 0;
                     Program.Log("bootloader started");
                     return new[] { BTL_ADR };
                 case 0xE3:  // device name of the firmware file
