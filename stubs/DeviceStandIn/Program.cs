@@ -2,7 +2,7 @@
 // tests without hardware. One process per port, reached through socat (stubs/standin.sh), talking on stdin/stdout;
 // it logs each request and reply to stderr. It answers only the requests it gets, from the state it keeps.
 //   DeviceStandIn.exe talmero adr=1 name=SP01100 [mode=btl] [image=file]      (image: where a received firmware image is written)
-//   DeviceStandIn.exe pd16 adr=0 id=1234 fw=105 hw=2 [mode=btl]      (adr 0: RS-232, else RS-485 bus address)
+//   DeviceStandIn.exe pd16 adr=0 id=1234 fw=105 hw=2 [mode=btl] [image=file]      (adr 0: RS-232, else RS-485 bus address)
 //   DeviceStandIn.exe pd32 adr=35 id=4 img=200 fw=102 [ou=cob|ecob] [image=file]      (ou: an operating unit answers at this address)
 //   DeviceStandIn.exe fieldbus role=device|netx dev=sp01075|sp01262 [cycle=ms]     (NetX90 link, see FieldbusDevice.cs)
 using System;
@@ -51,7 +51,7 @@ namespace CYBERA.StandIn
             switch (args[0])
             {
                 case "talmero": return new TalmeroDevice((byte)Num(a, "adr", 1), a.TryGetValue("name", out string n) ? n : "SP01100", btl, a.TryGetValue("image", out string img) ? img : null);
-                case "pd16": return new Pd16Device((byte)Num(a, "adr", 0), (ushort)Num(a, "id", 167), (ushort)Num(a, "fw", 105), (ushort)Num(a, "hw", 2), btl);
+                case "pd16": return new Pd16Device((byte)Num(a, "adr", 0), (ushort)Num(a, "id", 167), (ushort)Num(a, "fw", 105), (ushort)Num(a, "hw", 2), btl, a.TryGetValue("image", out string pdimg) ? pdimg : null);
                 case "pd32": return new Pd32Device((byte)Num(a, "adr", 35), Num(a, "id", 4), Num(a, "img", 200), (ushort)Num(a, "fw", 102), a.TryGetValue("ou", out string ou) ? ou : "", a.TryGetValue("image", out string pimg) ? pimg : null);
                 case "fieldbus":
                     bool netx = a.TryGetValue("role", out string r) && r == "netx";
