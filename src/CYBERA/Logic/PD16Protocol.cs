@@ -140,7 +140,9 @@ namespace CYBERA
             return (int)RECV_RESULT.NO_MSG;
         }
 
-        // bootloader reply: binary (state + text) or a text line of the Freescale bootloader (state 1)
+        // bootloader reply: binary (state + text), or a text line of the Freescale bootloader (state 1 for its start text)
+        const string FREESCALE_WAITING = "Waiting for S-record file";
+
         public int RecvBtlResponse(string comPort, out byte state, ref string ascii, Func<string, MsgData> GetRxMsg)
         {
             MsgData msg;
@@ -155,8 +157,8 @@ namespace CYBERA
                 }
                 if (msg.pd16.cmd == 0)
                 {
-                    state = 1;
                     ascii = msg.pd16.text;
+                    state = (byte)(ascii.Contains(FREESCALE_WAITING) ? 1 : 0);     // 1: the Freescale bootloader's start text, 0: a reply
                     return (int)RECV_RESULT.OK;
                 }
             }
