@@ -64,6 +64,7 @@ namespace CYBERA
 			this.tableLayoutPanel_File = new System.Windows.Forms.TableLayoutPanel();
 			this.button_SavePng = new System.Windows.Forms.Button();
 			this.button_SaveCsv = new System.Windows.Forms.Button();
+			this.button_LoadCsv = new System.Windows.Forms.Button();
 			this.checkBox_AutoLogSampleData = new System.Windows.Forms.CheckBox();
 			this.label_FileComment = new System.Windows.Forms.Label();
 			this.richTextBox_CustomerInfo = new System.Windows.Forms.RichTextBox();
@@ -501,6 +502,7 @@ namespace CYBERA
 			this.tableLayoutPanel_File.Controls.Add(this.label_FileComment, 0, 3);
 			this.tableLayoutPanel_File.Controls.Add(this.richTextBox_CustomerInfo, 1, 3);
 			this.tableLayoutPanel_File.Controls.Add(this.label_LogFileName, 0, 4);
+			this.tableLayoutPanel_File.Controls.Add(this.button_LoadCsv, 0, 5);
 			this.tableLayoutPanel_File.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.tableLayoutPanel_File.Location = new System.Drawing.Point(3, 16);
 			this.tableLayoutPanel_File.Margin = new System.Windows.Forms.Padding(0);
@@ -539,6 +541,17 @@ namespace CYBERA
 			this.button_SaveCsv.Text = "Save CSV";
 			this.button_SaveCsv.UseVisualStyleBackColor = true;
 			this.button_SaveCsv.Click += new System.EventHandler(this.button_SaveCsv_Click);
+			// 
+			// button_LoadCsv
+			// 
+			this.tableLayoutPanel_File.SetColumnSpan(this.button_LoadCsv, 2);
+			this.button_LoadCsv.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.button_LoadCsv.Margin = new System.Windows.Forms.Padding(2);
+			this.button_LoadCsv.Name = "button_LoadCsv";
+			this.button_LoadCsv.TabIndex = 6;
+			this.button_LoadCsv.Text = "Load CSV";
+			this.button_LoadCsv.UseVisualStyleBackColor = true;
+			this.button_LoadCsv.Click += new System.EventHandler(this.button_LoadCsv_Click);
 			// 
 			// checkBox_AutoLogSampleData
 			// 
@@ -1049,6 +1062,7 @@ namespace CYBERA
 		private System.Windows.Forms.HScrollBar hScrollBar_Pages;
 		private System.Windows.Forms.Label label_ScreenPage;
 		private System.Windows.Forms.Button button_SaveCsv;
+		private System.Windows.Forms.Button button_LoadCsv;
 		private System.Windows.Forms.Label label_DeviceName;
 		private System.Windows.Forms.TableLayoutPanel tableLayoutPanel_View;
 		private System.Windows.Forms.DataVisualization.Charting.Chart chart;

@@ -102,7 +102,8 @@ namespace CYBERA
                         case (0):
                             if (fields[0] == "TALMERO")    // check version 
                             {
-                                if (fields[1] == 201.ToString())  
+                                string[] ver = Assembly.GetExecutingAssembly().GetName().Version.ToString().Split('.');
+                                if (fields[1] == string.Format("V{0}.{1}", ver[0], ver[1]))     // as Create writes it
                                     continue;
                             }
                             TalmeroMessageBox.Show("CSV format does not match", "CSV Import", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -126,7 +127,7 @@ namespace CYBERA
                             RecDataSample data = new RecDataSample();
                             data.time = uint.Parse(fields[0]);
                             data.trigger = uint.Parse(fields[1]) != 0;
-                            data.mode = int.Parse(fields[2]);
+                            data.mode = "-ANSR".IndexOf(fields[2]);     // the mode letter Write puts
                             for (int ch = 0; ch < 8; ch++)
                             {
                                 data.ch[ch] = double.Parse(fields[ch + 3]);

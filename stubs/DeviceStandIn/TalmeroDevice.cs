@@ -17,6 +17,7 @@ namespace CYBERA.StandIn
         readonly DateTime start = DateTime.Now;
         readonly string imageFile;                          // where the received firmware image is written, if named
         readonly List<byte> image = new List<byte>();
+        readonly TalmeroRecorder recorder;
         uint nextSeq;
         bool btlMode;
 
@@ -25,6 +26,7 @@ namespace CYBERA.StandIn
             this.adr = adr;
             this.name = name;
             table = TalmeroParameter.Table(name);
+            recorder = new TalmeroRecorder(table, start);
             btlMode = btl;
             this.imageFile = imageFile;
         }
@@ -183,7 +185,11 @@ namespace CYBERA.StandIn
                         return null;
                     string text = payload[0] == 0 ? name : string.Format("DEVICE_NAME={0};PROJECT_NAME={0};BUILD_CFG={1};{2}=V1.0;ID=1",
                         name, btlMode ? "BTL" : "APP", btlMode ? "BTL_INFO" : "APP_INFO");
-                    return new byte[] { payload[0], TalmeroProtocol.DEVICE_INFO_STATUS.BTL_STATE_SW_RESET }.Concat(Encoding.UTF8.GetBytes(text)).ToArray();     // state: bootloader reachable by software reset
+                    return new byte[] { payload[0], (byte)(TalmeroProtocol.DEVICE_INFO_STATUS.BTL_STATE_SW_RESET | TalmeroProtocol.DEVICE_INFO_STATUS.SUPPORT_DATAREC_MSK) }.Concat(Encoding.UTF8.GetBytes(text)).ToArray();     // state: bootloader reachable by software reset, data recorder
+                case 0x40:  // data recorder configuration
+                    return recorder.Configure(payload);
+                case 0x41:  // data recorder samples
+                    return recorder.Samples();
                 case 0x01:  // protocol version
                 case 0x08:
                     return ProtocolVersion;
