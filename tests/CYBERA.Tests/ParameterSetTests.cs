@@ -39,6 +39,20 @@ namespace CYBERA.Tests
             File.WriteAllLines(file, lines);
             Assert.True(new PD16APF(file).Open(out string result), result);
 
+            // as the edit window reads, changes and saves it: within the AKF's limits, 16-bit values as 16-bit digits
+            PD16APF apf = new PD16APF();
+            GenParameterSet ps = new GenParameterSet();
+            string name = null;
+            Assert.Equal(System.Windows.Forms.DialogResult.OK, apf.Read(ref name, ref ps, file));
+            Parameter speed = System.Linq.Enumerable.First(ps.parameter, x => x.parData.ParAddr == 10);
+            Assert.Equal(3000u, speed.parData.MaxValueU32);
+            speed.parData.ValueU32 = 1750;
+            string saved = Path.Combine(Path.GetTempPath(), "talmero-test-saved.apf");
+            apf.Save(saved, false, ps);
+            Assert.Contains("13\t65526", File.ReadAllLines(saved));
+            Assert.Contains("10\t1750", File.ReadAllLines(saved));
+            Assert.True(new PD16APF(saved).Open(out result), result);
+
             lines[12] = "10\t1600";
             File.WriteAllLines(file, lines);
             Assert.False(new PD16APF(file).Open(out result));

@@ -659,6 +659,7 @@ namespace CYBERA
                     else if (val < parSet[parNr].minValue) val = parSet[parNr].minValue;
 
                     digits = (uint)(long)Math.Round(val, 0);     // negative values as two's complement (Mono gives 0 for (uint) of a negative double)
+                    if (!GetProperties(parNr, AKF_FLAG.BIT32)) digits &= 0xFFFF;      // a 16-bit register's digits
                     digitsFound = true;
                 }
             }

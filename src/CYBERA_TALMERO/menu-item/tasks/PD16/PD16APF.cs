@@ -518,17 +518,25 @@ namespace CYBERA {
                 // update value
                 akfData.Digits2Value(p.parAdr, (uint)p.digits,
                                                 out double val, out string strVal);
+                akfData.Digits2Value(p.parAdr, (uint)p.minValue, out double min, out _);      // limits for the edit window
+                akfData.Digits2Value(p.parAdr, p.maxValue, out double max, out _);
 
                 switch (ps.parameter[i].parData.DataType)
                 {
                     case DType.U32:
                         ps.parameter[i].parData.ValueU32 = (uint)val;
+                        ps.parameter[i].parData.MinValueU32 = (uint)min;
+                        ps.parameter[i].parData.MaxValueU32 = (uint)max;
                         break;
                     case DType.I32:
                         ps.parameter[i].parData.ValueI32 = (int)val;
+                        ps.parameter[i].parData.MinValueI32 = (int)min;
+                        ps.parameter[i].parData.MaxValueI32 = (int)max;
                         break;
                     case DType.F32:
                         ps.parameter[i].parData.ValueF32 = (float)val;
+                        ps.parameter[i].parData.MinValueF32 = (float)min;
+                        ps.parameter[i].parData.MaxValueF32 = (float)max;
                         break;
                     case DType.Enum:
                         ps.parameter[i].parData.ValueEnum = (uint)val;
