@@ -1,4 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using Xunit;
 
 namespace CYBERA.Tests
@@ -25,6 +30,27 @@ namespace CYBERA.Tests
             Assert.True(int.Parse(data.MEDIversion.Split('.')[0]) >= 2);      // XmlParamData.CheckFormat refuses files below 2
             Assert.Contains(205u, data.SerialNumbers());
             Assert.DoesNotContain(12345u, data.SerialNumbers());                 // the import's SN_MISMATCH
+        }
+
+        [Fact]
+        public void ImportGridKeepsEachGroupsLastParameter()
+        {
+            Settings.Instance.UserLevel = USERLEVEL_E.UL_DEVELOPER;
+            Parameter P(ushort addr, DType type, uint value) => new Parameter { parData = new ParSet { ParAddr = addr, DataType = type, ValueU32 = value, AccessRights = 0xFFFF } };
+            Parameter[] device = { P(0x1E, DType.GroupHeadline, 0), P(0x30, DType.U32, 12345), P(0x6A, DType.GroupHeadline, 0), P(0x6B, DType.U32, 2222) };
+            List<string> enums = new List<string>();
+            using (Form_ParameterSetImport import = new Form_ParameterSetImport("SP01100", new TalmeroProtocol(), "/dev/ttyUSB58", 1, ref device, ref enums, device.Length))
+            {
+                XmlParamData file = new XmlParamData { MEDIversion = "2.0.0.0", device = "SP01100", serialNumbers = "", parSet = device.Select(x => (ParSet)x.parData.Clone()).ToArray() };
+                file.parSet[3].ValueU32 = 1500;
+                Type t = typeof(Form_ParameterSetImport);
+                t.GetField("xmlParamData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(import, file);
+                t.GetMethod("LoadData", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(import, null);
+
+                DataTable grid = (DataTable)t.GetField("ParameterTable", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(import);
+                Assert.Equal(new[] { "", "0030", "", "006B" }, grid.Rows.Cast<DataRow>().Select(r => (string)r["Address"]));   // the serial number is no second headline
+                Assert.Equal("1500", grid.Rows[3]["File Value"]);
+            }
         }
 
         [Fact]
