@@ -70,7 +70,7 @@ namespace CYBERA.Tests
             GenParameterSet ps = new GenParameterSet();
             string name = null;
             Assert.Equal(System.Windows.Forms.DialogResult.OK, apf.Read(ref name, ref ps, file));
-            Parameter speed = System.Linq.Enumerable.First(ps.parameter, x => x.parData.ParAddr == 10);
+            Parameter speed = ps.parameter.First(x => x.parData.ParAddr == 10);
             Assert.Equal(3000u, speed.parData.MaxValueU32);
             speed.parData.ValueU32 = 1750;
             string saved = Path.Combine(Path.GetTempPath(), "talmero-test-saved.apf");
