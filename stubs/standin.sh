@@ -19,11 +19,14 @@ build|start)
         port=$1; shift; args=""
         while [ $# -gt 0 ] && [ "$1" != "--" ]; do args="$args $1"; shift; done
         [ "$1" = "--" ] && shift
-        socat PTY,link=$port,raw,echo=0 EXEC:"mono $(pwd)/bin/DeviceStandIn/DeviceStandIn.exe$args" 2> bin/$(basename $port).log &
+        log=bin/$(basename $port).log; : > $log; logs="$logs $log"
+        socat PTY,link=$port,raw,echo=0 EXEC:"mono $(pwd)/bin/DeviceStandIn/DeviceStandIn.exe$args" 2> $log &
         echo "$! $port" >> $PIDS
         echo "stand-in on $port:$args (pid $!)"
     done
-    sleep 1 ;;
+    for log in $logs; do    # ready once it has logged its start (30 s at most)
+        i=0; while [ ! -s $log ] && [ $i -lt 300 ]; do sleep 0.1; i=$((i+1)); done
+    done ;;
 stop)
     [ -f $PIDS ] || exit 0
     while read pid port; do
