@@ -1269,7 +1269,7 @@ namespace CYBERA
                         case DType.F32:
                             try
                             {
-                                ParameterArray[tag].parData.ValueF32 = Convert.ToSingle(ParamValueTextBox[tag].Text.Replace(".", ","));
+                                ParameterArray[tag].parData.ValueF32 = Convert.ToSingle(ParamValueTextBox[tag].Text.Replace(",", "."), CultureInfo.InvariantCulture);
                             }
                             catch
                             {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.IO.Ports;
 using System.Linq;
 using System.Threading;
@@ -1218,7 +1219,7 @@ namespace CYBERA
                         case DType.F32:
                             try
                             {
-                                ParameterArray[idx].parData.ValueF32 = Convert.ToSingle(ParamValueTextBox[idx].Text.Replace(".", ","));
+                                ParameterArray[idx].parData.ValueF32 = Convert.ToSingle(ParamValueTextBox[idx].Text.Replace(",", "."), CultureInfo.InvariantCulture);
                             }
                             catch
                             {

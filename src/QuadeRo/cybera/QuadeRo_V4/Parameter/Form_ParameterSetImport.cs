@@ -6,6 +6,7 @@ namespace CYBERA
     using System.ComponentModel;
     using System.Data;
     using System.Drawing;
+    using System.Globalization;
     using System.IO;
     using System.Linq;
     using System.Security.Cryptography;
@@ -932,7 +933,7 @@ namespace CYBERA
                         {
                             try
                             {
-                                value_float = Convert.ToSingle(ValueString.Replace(".", ","));
+                                value_float = Convert.ToSingle(ValueString.Replace(",", "."), CultureInfo.InvariantCulture);
                             }
                             catch
                             {
