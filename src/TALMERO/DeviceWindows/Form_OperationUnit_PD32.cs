@@ -474,7 +474,7 @@ namespace CYBERA
                             }
                             break;
                         case PD32Protocol.RequestType.RT_ReadDigitalTypePlate:
-                            if((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_NONE) ||
+                            if((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_Field_All) ||
                                 (opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_ComponentType))
                             {
                                 if (pd32Ifc.OpUnitType2String.ContainsKey((PD32Protocol.OperationUnitType)(int)opUnitData.dtpfData[1]))
@@ -486,36 +486,36 @@ namespace CYBERA
                                     this.labelDTPF_CompType.Text = "Unknown Operation Unit: " + opUnitData.dtpfData[1].ToString();
                                 }
                             }
-                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_NONE) ||
+                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_Field_All) ||
                                 (opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_ComponentSerial))
                             {
                                 this.labelDTPF_CompSerial.Text = opUnitData.dtpfData[2].ToString();
                             }
 
-                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_NONE) ||
+                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_Field_All) ||
                                 (opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_HardwareVersion))
                             {
                                 this.labelDTPF_HwVersion.Text = opUnitData.dtpfData[3].ToString();
                             }
 
-                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_NONE) ||
+                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_Field_All) ||
                                 (opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_FirmwareVersion))
                             {
                                 this.labelDTPF_FwVersion.Text = opUnitData.dtpfData[4].ToString();
                             }
-                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_NONE) ||
+                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_Field_All) ||
                                 (opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_BootloaderVersion))
                             {
                                 this.labelDTPF_BtlVersion.Text = opUnitData.dtpfData[5].ToString();
                             }
 
-                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_NONE) ||
+                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_Field_All) ||
                                 (opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_CheckDate))
                             {
                                 this.labelDTPF_CheckDate.Text = opUnitData.dtpfData[6].ToString();
                             }
 
-                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_NONE) ||
+                            if ((opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_Field_All) ||
                                 (opUnitData.dtpfTypeResponse == PD32Protocol.DigitalTypePlateField.DTPF_CheckTime))
                             {
                                 this.labelDTPF_CheckTime.Text = opUnitData.dtpfData[7].ToString();
