@@ -518,6 +518,7 @@ namespace CYBERA
                     return;
                 }
             }
+            settingParameter.wndPreset.Add(new WndPreset { type = WndType.Device, Name = name, akfLngIdx = lngIdx });   // window without preset yet
         }
         #endregion
 
