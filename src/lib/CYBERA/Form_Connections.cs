@@ -228,6 +228,7 @@ namespace CYBERA
 
             foreach (CheckBox c in flowLayoutPanel_Protocols.Controls)
                 c.Checked = settings.ProtocolPreset((PROTOCOL)Enum.Parse(typeof(PROTOCOL), (string)c.Tag)).active;
+            checkBoxProtPD32.Visible = settings.PD32Visible;
 
             reloadDevices = true;
         }
@@ -1989,6 +1990,7 @@ namespace CYBERA
                         if (activeBtlComPorts.Count == 0 && refreshBtlDeviceConnectionRequest == true)
                         {
                             refreshBtlDeviceConnectionRequest = false;
+                            reloadDevices = true;
                         }
                         break;
                     }
