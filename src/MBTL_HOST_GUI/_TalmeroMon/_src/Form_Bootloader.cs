@@ -664,7 +664,11 @@ namespace CYBERA
 
                 case BtlStmState.BTL_STATE_WAIT_START_BTL:
                     OverwriteLogText(string.Format("Start Bootloader: wait {0}ms", Timeout.GetRemainingTime() / 100 * 100));
-                    if (!Interface.SwitchProtocol(RUN_MODE.MODE_BTL))
+                    if (!ComManager.Instance.IsTxQueueEmpty(deviceComPort))
+                    {
+                        //wait until the start command is sent, switching releases the port with its queue
+                    }
+                    else if (!Interface.SwitchProtocol(RUN_MODE.MODE_BTL))
                     {
                         SetBtlErrorState("SwitchProtocol: Error!");
                     }
