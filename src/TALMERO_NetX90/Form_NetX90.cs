@@ -208,6 +208,12 @@ namespace CYBERA
 
                     this.tableLayoutPanel_CycData.Controls.Add(this.label_DevStatus, 2, 6);
                     this.tableLayoutPanel_CycData.Controls.Add(this.comboBox_DevStatusByte, 3, 6);
+                    foreach (DevStatus status in this.devStatusList)
+                    {
+                        this.comboBox_DevStatusByte.Items.Add(status.desc);
+                    }
+                    this.comboBox_DevStatusByte.DropDownStyle = ComboBoxStyle.DropDownList;
+                    this.comboBox_DevStatusByte.SelectedIndex = 0;
                     this.tableLayoutPanel_CycData.Controls.Add(this.label_PlcMode, 0, 7);
                     this.tableLayoutPanel_CycData.Controls.Add(this.textBox_PlcMode, 1, 7);
                     this.tableLayoutPanel_CycData.Controls.Add(this.label_DevMode, 2, 7);
@@ -680,7 +686,7 @@ namespace CYBERA
                 }
             }
 
-            fbData.status = (byte)this.comboBox_DevStatusByte.SelectedIndex;
+            fbData.status = this.devStatusList[this.comboBox_DevStatusByte.SelectedIndex].val;
 
             bool isValid = true;
 
@@ -1068,7 +1074,7 @@ namespace CYBERA
             {
                 TalmeroProtocol.TALMERO_FIELDBUS_SP01262 fbData = new TalmeroProtocol.TALMERO_FIELDBUS_SP01262();
                 fbData.control = (byte)TalmeroProtocol.SP01262_CTRL.CONSOLE_MODE;
-                SimulateDevice(Form_NetX90.DEVICE_BUS_ADR, Form_NetX90.NETX_BUS_ADR, fbData);
+                SimulateDevice(Form_NetX90.NETX_BUS_ADR, Form_NetX90.DEVICE_BUS_ADR, fbData);
             }
         }
 
