@@ -843,6 +843,8 @@ namespace CYBERA
                         {
                             Para.userData.parData.ValueU32 = (UInt32)Para.userData.parData.MinValueU32;
                         }
+                        if (ps.paramType == ParamType.PT_PD16)      // PD16 values are shown from their digits
+                            apf.akfData.Value2Digits(Para.userData.parData.ParAddr, Para.userData.parData.ValueU32.ToString(), out Para.userData.parPD16_32.digits);
                     }
                     break;
                 case DType.I32:
@@ -855,6 +857,8 @@ namespace CYBERA
                         {
                             Para.userData.parData.ValueI32 = (Int32)Para.userData.parData.MinValueI32;
                         }
+                        if (ps.paramType == ParamType.PT_PD16)      // PD16 values are shown from their digits
+                            apf.akfData.Value2Digits(Para.userData.parData.ParAddr, Para.userData.parData.ValueI32.ToString(), out Para.userData.parPD16_32.digits);
                     }
                     break;
                 case DType.F32:
@@ -867,6 +871,8 @@ namespace CYBERA
                         {
                             Para.userData.parData.ValueF32 = Para.userData.parData.MinValueF32;
                         }
+                        if (ps.paramType == ParamType.PT_PD16)      // PD16 values are shown from their digits
+                            apf.akfData.Value2Digits(Para.userData.parData.ParAddr, Para.userData.parData.ValueF32.ToString(), out Para.userData.parPD16_32.digits);
                     }
                     break;
                 case DType.Bool:        // Boolean
@@ -884,6 +890,7 @@ namespace CYBERA
 
         private void RevertParaValue(ref ParamCtrl Para)
         {
+            Para.userData.parPD16_32.digits = Para.originData.parPD16_32.digits;
             switch (Para.userData.parData.DataType)
             {
                 case DType.U32:
@@ -1126,7 +1133,7 @@ namespace CYBERA
                                 {
                                     try
                                     {
-                                        paramData[Idx].userData.parData.ValueF32 = Convert.ToSingle(paramData[Idx].valueControl.Text.Replace('.', ','));
+                                        paramData[Idx].userData.parData.ValueF32 = Convert.ToSingle(paramData[Idx].valueControl.Text.Replace(',', '.'), CultureInfo.InvariantCulture);
                                     }
                                     catch
                                     {
