@@ -1,6 +1,8 @@
 // DEVICE STAND-IN: the data recorder of the TALMERO stand-in device (frames 0x40 configuration, 0x41 samples).
-// It samples the configured parameters' signals at the configured rate, marks the trigger sample, and in SINGLE
-// mode stops after the post-trigger samples, in NORMAL mode re-arms.
+// It samples the configured parameters' signals at the configured rate and marks the trigger sample and those after
+// it (the program takes the first of the marked samples at a shot's end as its trigger). In SINGLE mode it stops after
+// the post-trigger samples, in NORMAL mode re-arms. While armed it holds only the last pre-trigger samples and sends
+// nothing; a trigger sends those, the trigger sample and the samples after it (pre + post in all).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +18,9 @@ namespace CYBERA.StandIn
         TRIGGER_STATE trigger = TRIGGER_STATE.TRG_STATE_AUTO;
         ushort rate = 10;
         ushort[] slots = new ushort[CHANNELS];          // parameter index per channel, 0: none
-        ushort triggerIndex, post, afterTrigger;
+        ushort triggerIndex, pre, post, afterTrigger;
+        readonly Queue<byte[]> held = new Queue<byte[]>(), pending = new Queue<byte[]>();
+        bool finished;                                  // SINGLE: the recording is complete, stop once it is sent
         short edge;
         float level;
         double nextSample, lastTriggerValue = double.NaN;
@@ -36,12 +40,16 @@ namespace CYBERA.StandIn
                 slots[i] = BitConverter.ToUInt16(p, 3 + 2 * i);
             triggerIndex = BitConverter.ToUInt16(p, 19);
             edge = BitConverter.ToInt16(p, 21);
+            pre = BitConverter.ToUInt16(p, 23);
             post = BitConverter.ToUInt16(p, 25);
             level = BitConverter.ToSingle(p, 29);
             trigger = mode == DATA_REC_MODE.NORMAL || mode == DATA_REC_MODE.SINGLE ? TRIGGER_STATE.TRG_STATE_ARMED : TRIGGER_STATE.TRG_STATE_AUTO;
             nextSample = Now;
             lastTriggerValue = double.NaN;
-            Program.Log(string.Format("recorder {0}, {1} ms, channels {2}, trigger {3} {4} {5}", mode, rate, string.Join(",", slots), triggerIndex, edge, level));
+            held.Clear();
+            pending.Clear();
+            finished = false;
+            Program.Log(string.Format("recorder {0}, {1} ms, channels {2}, trigger {3} {4} {5}, pre {6} post {7}", mode, rate, string.Join(",", slots), triggerIndex, edge, level, pre, post));
             return new byte[] { (byte)mode }.Concat(BitConverter.GetBytes((ushort)BUFFER)).ToArray();
         }
 
@@ -54,25 +62,39 @@ namespace CYBERA.StandIn
             uint types = 0;
             foreach (int i in used)
                 types |= (uint)table[slots[i]].type << (4 * i);
-            List<byte> rows = new List<byte>();
-            int n = 0;
-            for (; mode != DATA_REC_MODE.STOP && n < MAX_ROWS && nextSample <= Now; n++, nextSample += rate)
+            for (; mode != DATA_REC_MODE.STOP && !finished && nextSample <= Now; nextSample += rate)
             {
                 bool triggered = Trigger(nextSample);
-                rows.AddRange(BitConverter.GetBytes((uint)nextSample | (triggered ? 0x80000000u : 0)));
+                List<byte> row = new List<byte>(BitConverter.GetBytes((uint)nextSample | (triggered || trigger == TRIGGER_STATE.TRG_STATE_TRIGGERED ? 0x80000000u : 0)));
                 foreach (int i in used)
-                    rows.AddRange(Value(table[slots[i]], nextSample));
+                    row.AddRange(Value(table[slots[i]], nextSample));
+                if (trigger == TRIGGER_STATE.TRG_STATE_ARMED)
+                {
+                    held.Enqueue(row.ToArray());        // armed: only the last pre-trigger samples are kept
+                    if (held.Count > pre)
+                        held.Dequeue();
+                    continue;
+                }
+                while (held.Count > 0)
+                    pending.Enqueue(held.Dequeue());
+                pending.Enqueue(row.ToArray());
                 if (trigger == TRIGGER_STATE.TRG_STATE_TRIGGERED && ++afterTrigger >= post)
                 {
                     if (mode == DATA_REC_MODE.SINGLE)
-                    {
-                        mode = DATA_REC_MODE.STOP;      // one recording, then the device stops
-                        trigger = TRIGGER_STATE.TRG_STATE_STOP;
-                        n++;
-                        break;
-                    }
-                    trigger = TRIGGER_STATE.TRG_STATE_ARMED;
+                        finished = true;                // one recording, then the device stops
+                    else
+                        trigger = TRIGGER_STATE.TRG_STATE_ARMED;
                 }
+            }
+            List<byte> rows = new List<byte>();
+            int n = 0;
+            for (; n < MAX_ROWS && pending.Count > 0; n++)
+                rows.AddRange(pending.Dequeue());
+            if (finished && pending.Count == 0)
+            {
+                mode = DATA_REC_MODE.STOP;
+                trigger = TRIGGER_STATE.TRG_STATE_STOP;
+                finished = false;
             }
             // the program's parser counts each value of a row as a sample too
             ushort count = (ushort)(n * (used.Count + 1));
@@ -89,7 +111,7 @@ namespace CYBERA.StandIn
             double v = table[triggerIndex].signal?.Invoke(ms / 1000) ?? table[triggerIndex].value;
             bool crossed = !double.IsNaN(lastTriggerValue) && (edge >= 0 ? lastTriggerValue < level && v >= level : lastTriggerValue > level && v <= level);
             lastTriggerValue = v;
-            if (!crossed || trigger == TRIGGER_STATE.TRG_STATE_TRIGGERED)
+            if (!crossed || trigger == TRIGGER_STATE.TRG_STATE_TRIGGERED || (trigger == TRIGGER_STATE.TRG_STATE_ARMED && held.Count < pre))      // armed: once the pre-trigger samples are held
                 return false;
             if (trigger == TRIGGER_STATE.TRG_STATE_ARMED)
             {
