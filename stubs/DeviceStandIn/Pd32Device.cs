@@ -74,9 +74,9 @@ namespace CYBERA.StandIn
             List<byte> r = new List<byte> { data[0], opUnit };
             switch (data[0])
             {
-                case 1:     // cyclic: key code and potentiometer (COB), 24 key bits (ECOB)
+                case 1:     // cyclic: key code and potentiometer in % (COB), 24 key bits (ECOB)
                     if (opUnit == 0x81)
-                        r.AddRange(new[] { (byte)((int)(s / 2) % 6), (byte)(128 + 127 * Math.Sin(s)) });
+                        r.AddRange(new[] { (byte)((int)(s / 2) % 6), (byte)(50 + 50 * Math.Sin(s)) });
                     else
                         r.AddRange(BitConverter.GetBytes(1u << ((int)s % 24)).Take(3));
                     break;
@@ -84,10 +84,10 @@ namespace CYBERA.StandIn
                     opUnitState[data[0]] = data[0] == 4 ? Encoding.ASCII.GetString(data, 2, data.Length - 2) : Program.Hex(data.Skip(1));
                     Program.Log(string.Format("op unit {0} = {1}", new[] { "", "", "light", "key LEDs", "LCD", "outputs" }[data[0]], opUnitState[data[0]]));
                     break;
-                case 6:     // digital type plate: all fields or one
+                case 6:     // digital type plate: all fields or one; the component type is the operating unit's type
                     memory.TryGetValue((0x0Au << 16) | 6, out uint date);
                     memory.TryGetValue((0x0Au << 16) | 7, out uint time);
-                    uint[] plate = { 0, id, 4711, 2, fw, 904, date, time };
+                    uint[] plate = { 0, opUnit, 4711, 2, fw, 904, date, time };
                     r.Add(data[1]);
                     for (int f = 1; f < plate.Length; f++)
                         if (data[1] == 0 || data[1] == f)
