@@ -1,4 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Reflection;
+using System.Windows.Forms;
 using Xunit;
 
 namespace CYBERA.Tests
@@ -66,6 +70,33 @@ namespace CYBERA.Tests
                 Assert.Equal(PD32Protocol.RequestType.RT_CyclicRequest, data.requestType);
                 Assert.Equal(PD32Protocol.OperationUnitType.OUT_COB, data.opUnit);
                 Assert.InRange(data.cycCob.keyCode, 0, 5);
+            }
+        }
+
+        [Fact]
+        public void OperatingUnitWindowShowsEveryFieldOfTheAllFieldsTypePlateReply()
+        {
+            const string PORT = "/dev/ttyUSB49";
+            new PD32Protocol().SetComWriteHandler(ComManager.Instance.Write);
+            DetectionTests.StandIn("start " + PORT + " pd32 adr=41 id=119 img=1100 fw=100 ou=cob");
+            Form_OperationUnit_PD32 window = new Form_OperationUnit_PD32(PORT, 41, "SP01261");
+            try
+            {
+                window.Show();
+                Control Find(string name) => window.Controls.Find(name, true)[0];
+                typeof(Form_OperationUnit_PD32).GetMethod("buttonDTPF_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { Find("buttonDTPF_All"), EventArgs.Empty });
+                Stopwatch t = Stopwatch.StartNew();
+                while (Find("labelDTPF_CheckTime").Text == "?" && t.ElapsedMilliseconds < 5000)
+                    Application.DoEvents();
+                Assert.Equal("COB", Find("labelDTPF_CompType").Text);
+                Assert.Equal("4711", Find("labelDTPF_CompSerial").Text);
+                Assert.Equal("100", Find("labelDTPF_FwVersion").Text);
+            }
+            finally
+            {
+                window.Close();
+                ComManager.Instance.ReleasePort(PORT, window.OpUnitRxHandler);
+                DetectionTests.StandIn("stop " + PORT);
             }
         }
     }
