@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using System.Threading;
 using Xunit;
 
@@ -75,6 +77,23 @@ namespace CYBERA.Tests
             talmero.ReadParaValue(PORT, ADR, false, false, offset);
             Assert.Equal(MSG_RESULT.MSG_OK, Wait(() => talmero.ReadParaValue(PORT, ADR, out _, out _, out _, out data, out _, Next)));
             Assert.Equal(-77, BitConverter.ToInt32(data, 0));
+        }
+
+        [Fact]
+        public void ImportSendsADecimalValueWithThePointTheProgramWrites()
+        {
+            Parameter[] pars = ReadAllProperties();
+            Parameter gain = Array.Find(pars, p => p.parData.Name == "Gain");
+            List<string> enums = new List<string>();
+            using (Form_ParameterSetImport import = new Form_ParameterSetImport("SP01100", talmero, PORT, ADR, ref pars, ref enums, pars.Length))
+            {
+                object result = typeof(Form_ParameterSetImport).GetMethod("WriteParameter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(import, new object[] { gain.parData.ParAddr.ToString("X4"), "2.5" });
+                ComManager.Instance.ReleasePort(PORT, (Action<string, MsgData>)Delegate.CreateDelegate(typeof(Action<string, MsgData>), import, "ParameterSetImportRxHandler"));
+                Assert.Equal("OK", result);
+            }
+            MsgData reply = null;
+            Wait(() => (reply = Next()) == null ? 0 : 1);               // the raw echo: a refused value's error frame would open a message box
+            Assert.Equal(2.5f, BitConverter.ToSingle(reply.talmero.payload, 4));
         }
     }
 }
