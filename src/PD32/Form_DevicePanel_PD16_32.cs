@@ -441,6 +441,7 @@ namespace CYBERA
                     Debug.Print(deviceComPort + ":" + deviceAddress + " rd ID");
                     Serilog.Log.Debug(string.Format("{0}:{1} rd ID", deviceComPort, deviceAddress));
 
+                    rxMsg.Clear();
                     Interface.SendReadParaValue(deviceComPort, deviceAddress, 0, 0);
                     Timeout.Set(MAX_PARAM_COUNT);
                     State = ParaState.WaitDevId;
