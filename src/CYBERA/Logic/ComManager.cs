@@ -145,7 +145,7 @@ namespace CYBERA
                         break;
 
                     case PROTOCOL.RAW:
-                        if ((protocol == PROTOCOL.RAW) && (baudrate == comPortDict[portName].serialPort.BaudRate))      // only raw protocol conections ok with same baudrate
+                        if ((protocol == PROTOCOL.RAW) && (((baudrate == 0) ? 9600 : baudrate) == comPortDict[portName].serialPort.BaudRate))      // only raw protocol conections ok with same baudrate
                         {
                             port_open = true;
                         }
@@ -157,15 +157,22 @@ namespace CYBERA
                     if ((receiveHandler != null) && (!comPortDict[portName].rxHandlers.Contains(receiveHandler)))
                     {
                         Serilog.Log.Debug("ComMgr: " + portName + ":add Handler " + receiveHandler.Method.Name);
+                        if (comPortDict[portName].rxHandlers.Count == 0)
+                        {
+                            comPortDict[portName].serialPort.DataReceived += new SerialDataReceivedEventHandler(DataReceived);             // data received handler
+                        }
                         comPortDict[portName].rxHandlers.Add(receiveHandler);
                     }
                     return true;    // port open with expected properties -> done
                 }
                 if ((comPortDict[portName].rxHandlers.Count == 1) && (comPortDict[portName].rxHandlers.Contains(receiveHandler)))      // only one handler to be removed ?
                 {
-                    comPortDict[portName].serialPort.Close();
-                    comPortDict[portName].serialPort.Dispose();                             // just remove this connection
-                    comPortDict.Remove(portName);
+                    lock (txQueueLock)
+                    {
+                        comPortDict[portName].serialPort.Close();
+                        comPortDict[portName].serialPort.Dispose();                             // just remove this connection
+                        comPortDict.Remove(portName);
+                    }
                 }
                 else
                 {
@@ -253,7 +260,10 @@ namespace CYBERA
                         e.rxHandlers.Add(receiveHandler);
                         e.serialPort.DataReceived += new SerialDataReceivedEventHandler(DataReceived);             // data received handler
                     }
-                    comPortDict.Add(portName, e);
+                    lock (txQueueLock)
+                    {
+                        comPortDict.Add(portName, e);
+                    }
                     if (receiveHandler != null && Type.GetType("Mono.Runtime") != null)   // Mono never raises DataReceived: poll the port while it is ours
                     {
                         new Thread(() => { while (comPortDict.TryGetValue(portName, out ComPortEntry c) && c == e) { try { if (newPort.IsOpen && newPort.BytesToRead > 0) DataReceived(newPort, null); } catch { } Thread.Sleep(2); } }) { IsBackground = true, Name = "RxPoll " + portName }.Start();
@@ -291,6 +301,8 @@ namespace CYBERA
         public void CloseAllPorts()
         {
             Serilog.Log.Debug("ComMgr::CloseAllPorts");
+            lock (txQueueLock)
+            {
             foreach (KeyValuePair<string, ComPortEntry> kvp in comPortDict)
             {
                 // mask port status to prevent re-/reading until port closed
@@ -306,6 +318,7 @@ namespace CYBERA
                 }
             }
             comPortDict.Clear();
+            }
         }
 
         public void ClosePort(string portName)
