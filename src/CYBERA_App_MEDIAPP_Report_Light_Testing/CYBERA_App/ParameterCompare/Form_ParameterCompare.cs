@@ -210,6 +210,7 @@ namespace CYBERA
                             case FILE_MODE_APF:
                                 {
                                     apfData = new PD16APF(ofd.FileName);
+                                    akfList.Clear();
                                     if (apfData.Open(out string err))
                                     {
                                         UInt32 AkfId = (UInt32)(apfData.deviceId * 1000000);
