@@ -93,8 +93,8 @@ namespace CYBERA
 		private Thread						dataThread;                             // thread for processing sampling data
 		private Thread						comThread;                              // thread for sending and receiving serial data
 
-		private static volatile bool        dataThreadRun;                          // controls data thread running
-		private static volatile bool        comThreadRun;                           // controls com thread running
+		private volatile bool        dataThreadRun;                          // controls data thread running
+		private volatile bool        comThreadRun;                           // controls com thread running
 
 		private string						deviceComPort;							// my ComPort
 		private byte						deviceAddress;							// my client address
@@ -336,7 +336,7 @@ namespace CYBERA
 				cmBox.DataSource = chParamList;
 				cmBox.DisplayMember = "parName";
 				cmBox.ValueMember = "parIdx";
-				cmBox.SelectedIndex = (presets.channelSelection[i] > cmBox.Items.Count) ? 0 : presets.channelSelection[i];     // last stored selection or none parameter
+				cmBox.SelectedIndex = (presets.channelSelection[i] >= cmBox.Items.Count) ? 0 : presets.channelSelection[i];     // last stored selection or none parameter
 				cmBox.SelectedIndexChanged += comboBox_CHx_SelectedIndexChanged;    // refresh readout on changed
 				tableLayoutPanel_Channels.Controls.Add(cmBox, 1, i);
 				chSel[i] = new ChannelSelection();
@@ -355,10 +355,10 @@ namespace CYBERA
 			comboBox_SampleRate.DataSource = sampleRate;
 			comboBox_SampleRate.DisplayMember = "desc";                 // sampling rate in ms, s, ...
 			comboBox_SampleRate.ValueMember = "val";
-			comboBox_TrgSource.SelectedIndex = (presets.triggerSource > comboBox_TrgSource.Items.Count) ? 0 : presets.triggerSource;
-			comboBox_TrgSlope.SelectedIndex = (presets.triggerSlope > comboBox_TrgSlope.Items.Count) ? 0 : presets.triggerSlope;
+			comboBox_TrgSource.SelectedIndex = (presets.triggerSource >= comboBox_TrgSource.Items.Count) ? 0 : presets.triggerSource;
+			comboBox_TrgSlope.SelectedIndex = (presets.triggerSlope >= comboBox_TrgSlope.Items.Count) ? 0 : presets.triggerSlope;
 			textBox_TrgLevel.Text = ValueConversion.F32ToString(presets.triggerLevel, 3);
-			comboBox_SampleRate.SelectedIndex = (presets.sampleRate > comboBox_SampleRate.Items.Count) ? 0 : presets.sampleRate;
+			comboBox_SampleRate.SelectedIndex = (presets.sampleRate >= comboBox_SampleRate.Items.Count) ? 0 : presets.sampleRate;
 			comboBox_SampleRate.SelectedValueChanged += comboBox_SampleRate_SelectedValueChanged;
 
 			// Vertical controls
@@ -585,7 +585,8 @@ namespace CYBERA
 			// Save trigger settings
 			presets.triggerSource = comboBox_TrgSource.SelectedIndex;
 			presets.triggerSlope = comboBox_TrgSlope.SelectedIndex;
-			presets.triggerLevel = System.Convert.ToSingle(textBox_TrgLevel.Text.Replace(",", "."), CultureInfo.InvariantCulture);  // Always use decimal point up to ouput
+			if (float.TryParse(textBox_TrgLevel.Text.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out float trgLevel))  // Always use decimal point up to ouput
+				presets.triggerLevel = trgLevel;
 			presets.triggerPos = hScrollHTrgPos.Value;
 
 			// Save sampling rate
@@ -771,10 +772,11 @@ namespace CYBERA
 			string[] chNames = new string[8];
 			for (int ch = 0; ch < MAX_REC_CHANNELS; ch++)       // list all selected parameter names; a button for read / write index all or none channels may be useful for general use
 				chNames[ch] = chParamList[((ComboBox)(tableLayoutPanel_Channels.Controls.Find(COMBO_CH_SELECTION + ch.ToString(), true)[0])).SelectedIndex].parName;
-			label_LogFileName.Text = csv.Create(fileName, richTextBox_CustomerInfo.Text, chNames );
+			CsvData saveCsv = new CsvData();
+			label_LogFileName.Text = saveCsv.Create(fileName, richTextBox_CustomerInfo.Text, chNames );
 			foreach (var data in recordData)
-				this.csv.Write(data);               // structured as recored by system
-			csv.Close();
+				saveCsv.Write(data);               // structured as recored by system
+			saveCsv.Close();
 			TalmeroMessageBox.Show(fileName + " saved", "Save CSV", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 		}
 
@@ -1146,7 +1148,8 @@ namespace CYBERA
 			dataRecConfig.triggerEdge = Int16.Parse(comboBox_TrgSlope.SelectedValue.ToString());
 			dataRecConfig.preTriggerSamples = (UInt16)this.preTriggerSamples;
 			dataRecConfig.postTriggerSamples = (UInt16)this.postTriggerSamples;
-			dataRecConfig.triggerLevel = System.Convert.ToSingle(textBox_TrgLevel.Text.Replace(",", "."), CultureInfo.InvariantCulture);  // Always use decimal point up to ouput
+			if (float.TryParse(textBox_TrgLevel.Text.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out float trgLevel))  // Always use decimal point up to ouput
+				dataRecConfig.triggerLevel = trgLevel;
 
 			Log.Debug( "Run={2} Samples: pre={0} post={1}", this.preTriggerSamples, this.postTriggerSamples, running );
 			sharedData.waitSendRecCfg = true;                   // start transmission by GetData()
@@ -1184,6 +1187,7 @@ namespace CYBERA
 				// Create a one-shot timer with a 200 ms interval.
 				timerScopeRefresh = new System.Timers.Timer();
 				timerScopeRefresh.AutoReset = false;
+				timerScopeRefresh.SynchronizingObject = this;
 				timerScopeRefresh.Interval = 200;
 				// Hook up the Elapsed event for the timer. 
 				timerScopeRefresh.Elapsed += ScopeRefreshReset;
