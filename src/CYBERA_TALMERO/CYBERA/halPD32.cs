@@ -815,7 +815,7 @@ namespace CYBERA
                                         }
                                     }
 
-                                    string deviceName = GetDetectionListDeviceName(Int32.Parse(headerDict["ID"]), Int32.Parse(headerDict["IMG"]));
+                                    string deviceName = GetDetectionListDeviceName(UInt32.Parse(headerDict["ID"]), Int32.Parse(headerDict["IMG"]));
                                     if (deviceName != null)
                                     {
                                         pd32CfgData.name = deviceName;
@@ -1610,7 +1610,7 @@ namespace CYBERA
             return pd32data;
         }
 
-        public string GetDetectionListDeviceName(int mcgNr, int imgNr)
+        public string GetDetectionListDeviceName(uint mcgNr, int imgNr)
         {
             string devName = null;
             foreach (PD32DeviceData pdd32 in pd32DeviceList)

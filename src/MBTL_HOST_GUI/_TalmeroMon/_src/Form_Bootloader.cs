@@ -1660,7 +1660,7 @@ namespace CYBERA
                                     deviceInfo = "BUILD_CFG=APP;";
                                     string device;
 
-                                    device = pd32Ifc.GetDetectionListDeviceName(int.Parse(pd32DeviceData.imgHeaderDict["ID"]), int.Parse(pd32DeviceData.imgHeaderDict["IMG"]));
+                                    device = pd32Ifc.GetDetectionListDeviceName(uint.Parse(pd32DeviceData.imgHeaderDict["ID"]), int.Parse(pd32DeviceData.imgHeaderDict["IMG"]));
                                     if (device != null)
                                     {
                                         deviceInfo += "DEVICE_NAME=" + device + ";";
@@ -1854,7 +1854,7 @@ namespace CYBERA
                         {
                             deviceInfo = "BUILD_CFG=BTL;";
 
-                            string device = pd32Ifc.GetDetectionListDeviceName(int.Parse(pd32DeviceData.imgHeaderDict["ID"]), int.Parse(pd32DeviceData.imgHeaderDict["IMG"]));
+                            string device = pd32Ifc.GetDetectionListDeviceName(uint.Parse(pd32DeviceData.imgHeaderDict["ID"]), int.Parse(pd32DeviceData.imgHeaderDict["IMG"]));
                             if (device != null)
                             {
                                 deviceInfo += "DEVICE_NAME=" + device + ";";
