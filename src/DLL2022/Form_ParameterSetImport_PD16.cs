@@ -269,12 +269,13 @@ namespace CYBERA
             {
                 return;
             }
-            CheckState value = (CheckState)ParameterTable.Rows[e.RowIndex][COL_WRITE];
-            string group = (string)ParameterTable.Rows[e.RowIndex][COL_GROUP];
-            string address = (string)ParameterTable.Rows[e.RowIndex][COL_ADDRESS];
-            UInt16 perm = (UInt16)ParameterTable.Rows[e.RowIndex][COL_PERM];
-            bool grpHeader = (bool)ParameterTable.Rows[e.RowIndex][COL_GRP_HEADER];
-            ParImpCompare compState = (ParImpCompare)ParameterTable.Rows[e.RowIndex][COL_COMP_STATE];
+            DataRow gridRow = ((DataRowView)ParaDataGridView.Rows[e.RowIndex].DataBoundItem).Row;
+            CheckState value = (CheckState)gridRow[COL_WRITE];
+            string group = (string)gridRow[COL_GROUP];
+            string address = (string)gridRow[COL_ADDRESS];
+            UInt16 perm = (UInt16)gridRow[COL_PERM];
+            bool grpHeader = (bool)gridRow[COL_GRP_HEADER];
+            ParImpCompare compState = (ParImpCompare)gridRow[COL_COMP_STATE];
             Log.Debug("CellContentClick {0}", e.ColumnIndex);
             if (e.ColumnIndex == 0) //actual check cell
             {
@@ -283,7 +284,7 @@ namespace CYBERA
                     if ((Form_UserSetting.UserLevelWritePermission(perm) && (compState == ParImpCompare.OK)) | grpHeader)
                     {
                         value = (value != CheckState.Unchecked) ? CheckState.Unchecked : CheckState.Checked;
-                        ParameterTable.Rows[e.RowIndex][COL_WRITE] = value;
+                        gridRow[COL_WRITE] = value;
                         if (grpHeader)
                         {
                             foreach (DataRow row in ParameterTable.Rows)
