@@ -28,7 +28,7 @@ namespace CYBERA
                     case PROTOCOL.PD16_FREESCALE:
                         return hexarray.Length;
                     case PROTOCOL.PD32:
-                        return binArray.Length / PD32_FLASH_WRITE_SIZE;
+                        return (binArray.Length + PD32_FLASH_WRITE_SIZE - 1) / PD32_FLASH_WRITE_SIZE;
                     default:
                         return 0;
                 }
@@ -128,7 +128,7 @@ namespace CYBERA
 
             try
             {
-                switch (Path.GetExtension(fileName))
+                switch (Path.GetExtension(fileName).ToLower())
                 {
                     case ".mfw":
                         mfwMode = PROTOCOL.TALMERO;
@@ -145,7 +145,7 @@ namespace CYBERA
                             mfwMode = PROTOCOL.UNDEFINED;
                         }
                         break;
-                    case ".S":
+                    case ".s":
                         mfwMode = PROTOCOL.PD16_FREESCALE;
                         if (LoadSFile())
                         {
@@ -378,7 +378,7 @@ namespace CYBERA
                         if (idx < binArray.Length)
                         {
                             dataBlock = new byte[PD32_FLASH_WRITE_SIZE];
-                            Array.Copy(binArray, idx, dataBlock, 0, 512);
+                            Array.Copy(binArray, idx, dataBlock, 0, Math.Min(PD32_FLASH_WRITE_SIZE, binArray.Length - idx));
                             Result = true;
                         }
                     }
