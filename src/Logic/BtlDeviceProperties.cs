@@ -97,7 +97,7 @@ namespace CYBERA
         {
             Serilog.Log.Debug(string.Format("check device ID change: {0} -> {1}", oldId, newId));
             List<int> acceptableIdChange = new List<int>();
-            int parentId = btlDeviceList[oldId].baseFwId;
+            int parentId = GetDeviceInfo(oldId).baseFwId;
             if (parentId == 0)                                  // get parent device (with can re-flash and base FW on it)
                 parentId = oldId;
             acceptableIdChange.Add(parentId);
