@@ -1,5 +1,7 @@
 using System;
 using System.Drawing;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -11,6 +13,32 @@ namespace CYBERA
         private readonly Form owner;
         private readonly System.Windows.Forms.Timer timer;
         private readonly int startTick = Environment.TickCount;
+
+        private delegate bool EnumThreadWndProc(IntPtr hWnd, IntPtr lParam);
+
+        [DllImport("user32.dll")]
+        private static extern bool EnumThreadWindows(int threadId, EnumThreadWndProc callback, IntPtr lParam);
+
+        [DllImport("kernel32.dll")]
+        private static extern int GetCurrentThreadId();
+
+        [DllImport("user32.dll", CharSet = CharSet.Auto)]
+        private static extern int GetClassName(IntPtr hWnd, StringBuilder buffer, int length);
+
+        [DllImport("user32.dll")]
+        private static extern bool IsWindowVisible(IntPtr hWnd);
+
+        [DllImport("user32.dll")]
+        private static extern bool GetWindowRect(IntPtr hWnd, out RECT rect);
+
+        [DllImport("user32.dll")]
+        private static extern bool MoveWindow(IntPtr hWnd, int x, int y, int width, int height, bool repaint);
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct RECT
+        {
+            public int Left, Top, Right, Bottom;
+        }
 
         public DialogCenteringService(IWin32Window owner)
         {
@@ -36,6 +64,29 @@ namespace CYBERA
                     timer.Stop();
                     return;
                 }
+            }
+            IntPtr box = IntPtr.Zero;
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)      // a native message box (Windows); Mono's is one of the forms above
+                EnumThreadWindows(GetCurrentThreadId(), (hWnd, lParam) =>
+                {
+                    StringBuilder name = new StringBuilder(16);
+                    GetClassName(hWnd, name, name.Capacity);
+                    if (name.ToString() == "#32770" && IsWindowVisible(hWnd))
+                    {
+                        box = hWnd;
+                        return false;
+                    }
+                    return true;
+                }, IntPtr.Zero);
+            RECT b;
+            if (box != IntPtr.Zero && GetWindowRect(box, out b))
+            {
+                Rectangle r = owner.Bounds;
+                int width = b.Right - b.Left;
+                int height = b.Bottom - b.Top;
+                MoveWindow(box, r.Left + (r.Width - width) / 2, r.Top + (r.Height - height) / 2, width, height, true);
+                timer.Stop();
+                return;
             }
             if (Environment.TickCount - startTick > 1000)
             {
