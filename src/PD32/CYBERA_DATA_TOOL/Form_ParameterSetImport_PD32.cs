@@ -604,7 +604,7 @@ namespace CYBERA
                         }
                     }
 
-                    if (entry.Value.impDefaultImport)
+                    if (entry.Value.impDefaultImport && Form_UserSetting.UserLevelWritePermission(entry.Value.devAccessRights))
                     {
                         this.ParaDataGridView.Rows[this.ParameterTable.Rows.Count - 1].Cells["DefImport"].Value = true;
                         this.ParaDataGridView.Rows[this.ParameterTable.Rows.Count - 1].Cells["Write"].Value = CheckState.Checked;
@@ -747,7 +747,8 @@ namespace CYBERA
 
                 this.progressBar.Value = this.parWrIdx;
 
-                if (rowSelection == CheckState.Checked && parAddress != "" && Status == "")
+                if (rowSelection == CheckState.Checked && parAddress != "" && Status == ""
+                    && Form_UserSetting.UserLevelWritePermission((UInt16)this.ParameterTable.Rows[this.parWrIdx]["Permissions"]))
                 {
                     selected = true;
                     break;
