@@ -1256,6 +1256,10 @@ namespace CYBERA
 
         private void ListBoxGroupSelector_SelectedIndexChanged(object sender, EventArgs e)
         {
+            if (ListBoxGroupSelector.SelectedIndex < 0)
+            {
+                return;
+            }
             SelectVisibleParamTable(ListBoxGroupSelector.SelectedIndex);
         }
 
