@@ -54,7 +54,7 @@ namespace CYBERA
             this.tableLayoutPanel1.Controls.Add(this.lblRightParameterFile, 2, 1);
             this.tableLayoutPanel1.Controls.Add(this.lbl_InfoLeft, 0, 2);
             this.tableLayoutPanel1.Controls.Add(this.lbl_InfoRight, 2, 2);
-            this.tableLayoutPanel1.Controls.Add(this.ParaDataGridView, 1, 3);
+            this.tableLayoutPanel1.Controls.Add(this.ParaDataGridView, 0, 3);
             this.tableLayoutPanel1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.tableLayoutPanel1.Location = new System.Drawing.Point(5, 5);
             this.tableLayoutPanel1.Name = "tableLayoutPanel1";
