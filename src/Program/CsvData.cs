@@ -110,7 +110,7 @@ namespace CYBERA
                             return 0;
 
                         case (1):
-                            infoText = fields[1];
+                            infoText = string.Join("\n", fields, 1, fields.Length - 2);
                             break;
 
                         case (2):       // ignore line with column names
