@@ -33,7 +33,8 @@ namespace CYBERA
                     if (msg.raw.data[msg.raw.data.Length - 1] == 0x0a)
                     {   // endl
                         string[] data = Encoding.ASCII.GetString(msg.raw.data).Trim('>', '\n').Split(':');
-                        adr = Convert.ToByte(data[0]);
+                        if (data.Length < 2 || !byte.TryParse(data[0], out adr))
+                            return false;
                         reply = data[1];
 
                         return true;
