@@ -900,7 +900,7 @@ namespace CYBERA
               IndexOrAddr = rxMsgData.talmero.payload[1];
               IndexOrAddr += (rxMsgData.talmero.payload[2] << 8);
               rDataType = (DType)rxMsgData.talmero.payload[3];
-              rLength = rxMsgData.talmero.payloadLength - 3;
+              rLength = rxMsgData.talmero.payloadLength - 4;
               rData = new byte[rLength];
               Array.Copy(rxMsgData.talmero.payload, 4, rData, 0, rLength);
               return RX_OK;
@@ -1018,7 +1018,7 @@ namespace CYBERA
             Mode = rxMsgData.talmero.payload[0];
             IndexOrAddr = rxMsgData.talmero.payload[1] + (rxMsgData.talmero.payload[2] << 8);
             DataType = (DType)rxMsgData.talmero.payload[3];
-            rLength = rxMsgData.talmero.payloadLength - 3;
+            rLength = rxMsgData.talmero.payloadLength - 4;
             rData = new byte[rLength];
             Array.Copy(rxMsgData.talmero.payload, 4, rData, 0, rLength);
             return RX_OK;
@@ -1288,7 +1288,7 @@ namespace CYBERA
     public void SendTriggerMeasurement(string comPort, byte deviceAddress, byte measureType, string[] settings)
     {
       const int TX_BUFFER_LENGTH = 102; // 2 address bytes, 1 ftype byte, 1  measure type byte and 98 setting characters (incl. NUL byte)
-      byte[] txData = new byte[TX_BUFFER_LENGTH];
+      byte[] txData = new byte[TX_BUFFER_LENGTH + CRC_BYTE_LENGTH];
       int txDataLength = 0;
 
       txData[txDataLength++] = deviceAddress;
