@@ -214,7 +214,7 @@ namespace CYBERA
                     ParamGroupTable[i].Dispose();
             }
 
-            ParamGroupTable = new TableLayoutPanel[noOfGroups];
+            ParamGroupTable = new TableLayoutPanel[noOfGroups + 1];   // one extra for parameters before the first headline
             ListBoxGroupSelector.Items.Clear();
 
             int GroupNr = -1;
@@ -375,7 +375,7 @@ namespace CYBERA
 
         private void SelectVisibleParamTable(int TableIndex)
         {
-            for (int i = 0; i < noOfGroups; i++)
+            for (int i = 0; i < ParamGroupTable.Length; i++)
             {
                 if (ParamGroupTable[i] != null) ParamGroupTable[i].Visible = false;
             }
@@ -395,6 +395,7 @@ namespace CYBERA
 
         private void ListBoxGroupSelector_SelectedIndexChanged(object sender, EventArgs e)
         {
+            if (ListBoxGroupSelector.SelectedIndex < 0) return;
             SelectVisibleParamTable(ListBoxGroupSelector.SelectedIndex);
         }
 
