@@ -320,6 +320,11 @@ namespace CYBERA
         public bool Open(int akfLangIdx)
         {
             parSet.Clear();
+            groupList.Clear();
+            languageList.Clear();
+            languageSect = null;
+            helpSect = null;
+            grpSect = null;
 
             if ((akfFile != null) && ReadAkf(akfFile, akfLangIdx) && (parSet.Count > 0))
             {
