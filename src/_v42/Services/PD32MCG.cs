@@ -371,6 +371,8 @@ namespace CYBERA
         public bool Open(int mcgLangIdx, out string errMsg)
         {
             parSet.Clear();
+            languageSect = helpSect = grpSect = null;
+            languageList.Clear(); pfileList.Clear(); groupList.Clear();
             errMsg = string.Empty;
 
             if (mcgFile != null && ReadMcg(mcgFile, mcgLangIdx, MCG_MODE.NUL))
@@ -541,7 +543,7 @@ namespace CYBERA
                     {
                         if (String.Compare(m.Value.name, parStr, true) == 0)
                         {
-                            parNr = m.Value.parAdr;
+                            parNr = m.Key;
                             return true;
                         }
                     }
@@ -613,7 +615,7 @@ namespace CYBERA
                     long dgt = 0L;
                     if (GetProperties(parNr, MCG_FLAG.SIGNED))
                     {
-                        if ((parSet[parNr].minValue >= -32768) || (parSet[parNr].maxValue >= 32767))
+                        if ((parSet[parNr].minValue >= -32768) && (parSet[parNr].maxValue <= 32767))
                             dgt = (long)(Int16)digits;
                         else
                             dgt = (long)(int)digits;
