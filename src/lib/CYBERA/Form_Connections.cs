@@ -137,6 +137,7 @@ namespace CYBERA
         private byte adr;
         private string actualComPort = "";
         private int pd16Ports;
+        private HashSet<string> pd16FwRequested = new HashSet<string>();
         private int p32DetectIdx;
 
         private enum DeviceFormState
@@ -602,6 +603,7 @@ namespace CYBERA
                     if (pd16Ports > 0)
                     {
                         busAdr = 0;
+                        pd16FwRequested.Clear();
                         State = StmState.PD16AppReqDevId;
                     }
                     else
@@ -670,7 +672,7 @@ namespace CYBERA
                             foreach (KeyValuePair<int, UInt32> keyPair2 in keyPair.Value.devices)
                             {
                                 //firmware not read yet
-                                if (keyPair2.Value % 1000000 == 0)
+                                if (keyPair2.Value % 1000000 == 0 && pd16FwRequested.Add(keyPair.Key + ":" + keyPair2.Key))
                                 {
                                     busAdr = (byte)keyPair2.Key;
                                     pd16Protocol.SendReadParaValue(keyPair.Key, busAdr, PD16Protocol.PD16.MODE_16BIT, 2, 200);
