@@ -246,12 +246,13 @@ namespace CYBERA
             {
                 return;
             }
-            CheckState rowSelection = (CheckState)this.ParameterTable.Rows[e.RowIndex]["Write"];
-            string groupName = (string)this.ParameterTable.Rows[e.RowIndex]["Group"];
-            string parameterAddress = (string)this.ParameterTable.Rows[e.RowIndex]["Address"];
-            UInt16 permissions = (UInt16)this.ParameterTable.Rows[e.RowIndex]["Permissions"];
-            bool grpHeader = (bool)this.ParameterTable.Rows[e.RowIndex]["GrpHeader"];
-            ParImpCompare compState = (ParImpCompare)this.ParameterTable.Rows[e.RowIndex]["CompState"];
+            DataRow gridRow = ((DataRowView)this.ParaDataGridView.Rows[e.RowIndex].DataBoundItem).Row;
+            CheckState rowSelection = (CheckState)gridRow["Write"];
+            string groupName = (string)gridRow["Group"];
+            string parameterAddress = (string)gridRow["Address"];
+            UInt16 permissions = (UInt16)gridRow["Permissions"];
+            bool grpHeader = (bool)gridRow["GrpHeader"];
+            ParImpCompare compState = (ParImpCompare)gridRow["CompState"];
 
             Log.Debug("CellContentClick {0}", e.ColumnIndex);
             if ((e.ColumnIndex == 0) && (this.parameterSelectionMode == 1))
@@ -259,7 +260,7 @@ namespace CYBERA
                 if ((Form_UserSetting.UserLevelWritePermission(permissions) && compState == ParImpCompare.OK) || grpHeader)
                 {
                     rowSelection = (rowSelection == CheckState.Unchecked) ? CheckState.Checked : CheckState.Unchecked;
-                    this.ParameterTable.Rows[e.RowIndex]["Write"] = rowSelection;
+                    gridRow["Write"] = rowSelection;
                     if (grpHeader)
                     {
                         foreach (DataRow dr in this.ParameterTable.Rows)

@@ -274,12 +274,13 @@ namespace CYBERA
             {
                 return;
             }
-            CheckState state = (CheckState)ParameterTable.Rows[e.RowIndex]["Write"];
-            string group = (string)ParameterTable.Rows[e.RowIndex]["Group"];
-            string adr = (string)ParameterTable.Rows[e.RowIndex]["Address"];
-            ushort permBits = (ushort)ParameterTable.Rows[e.RowIndex]["Permissions"];
-            bool headLine = (bool)ParameterTable.Rows[e.RowIndex]["GrpHeader"];
-            ParImpCompare compResult = (ParImpCompare)ParameterTable.Rows[e.RowIndex]["CompState"];
+            DataRow gridRow = ((DataRowView)ParaDataGridView.Rows[e.RowIndex].DataBoundItem).Row;
+            CheckState state = (CheckState)gridRow["Write"];
+            string group = (string)gridRow["Group"];
+            string adr = (string)gridRow["Address"];
+            ushort permBits = (ushort)gridRow["Permissions"];
+            bool headLine = (bool)gridRow["GrpHeader"];
+            ParImpCompare compResult = (ParImpCompare)gridRow["CompState"];
 
             Log.Debug("CellContentClick {0}", e.ColumnIndex);
             if ((e.ColumnIndex == 0) && (parameterSelectionMode == 1))
@@ -287,7 +288,7 @@ namespace CYBERA
                 if ((Form_UserSetting.UserLevelWritePermission(permBits) && (compResult == ParImpCompare.OK)) | headLine)
                 {
                     state = state != CheckState.Unchecked ? CheckState.Unchecked : CheckState.Checked;
-                    ParameterTable.Rows[e.RowIndex]["Write"] = state;
+                    gridRow["Write"] = state;
                     if (headLine)
                     {
                         foreach (DataRow row in ParameterTable.Rows)
