@@ -726,6 +726,10 @@ namespace CYBERA
 
         private void ListBoxGroupSelector_SelectedIndexChanged(object sender, EventArgs e)
         {
+            if (ListBoxGroupSelector.SelectedIndex < 0)
+            {
+                return;
+            }
             SelectVisibleParamTable(ListBoxGroupSelector.SelectedIndex);
         }
 
