@@ -86,7 +86,7 @@ namespace CYBERA
                             if(mcgData.GetProperties(entry.Key, 0x0010))
                             {
                                 // show signed format if it is an signed type
-                                if(entry.Value.minValue >= Int16.MinValue || entry.Value.maxValue >= Int16.MaxValue)
+                                if(entry.Value.minValue >= Int16.MinValue && entry.Value.maxValue <= Int16.MaxValue)
                                 {
                                     decimalPlaces = (uint)((Int16)ParameterArray[i].parPD16_32.digits);
                                 }
