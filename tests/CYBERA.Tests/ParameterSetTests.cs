@@ -41,7 +41,7 @@ namespace CYBERA.Tests
             List<string> enums = new List<string>();
             using (Form_ParameterSetImport import = new Form_ParameterSetImport("SP01100", new TalmeroProtocol(), "/dev/ttyUSB58", 1, ref device, ref enums, device.Length))
             {
-                XmlParamData file = new XmlParamData { MEDIversion = "2.0.0.0", device = "SP01100", serialNumbers = "", parSet = device.Select(x => (ParSet)x.parData.Clone()).ToArray() };
+                XmlParamData file = new XmlParamData { MEDIversion = "2.0.0.0", device = "SP01100", serialNumbers = "", loadMode = 1, parSet = device.Select(x => (ParSet)x.parData.Clone()).ToArray() };
                 file.parSet[3].ValueU32 = 1500;
                 Type t = typeof(Form_ParameterSetImport);
                 t.GetField("xmlParamData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(import, file);
@@ -50,6 +50,15 @@ namespace CYBERA.Tests
                 DataTable grid = (DataTable)t.GetField("ParameterTable", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(import);
                 Assert.Equal(new[] { "", "0030", "", "006B" }, grid.Rows.Cast<DataRow>().Select(r => (string)r["Address"]));   // the serial number is no second headline
                 Assert.Equal("1500", grid.Rows[3]["File Value"]);
+
+                // sorted by address, the first grid row is 006B: a click on its Write cell toggles 006B alone
+                System.Windows.Forms.DataGridView view = (System.Windows.Forms.DataGridView)t.GetField("ParaDataGridView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(import);
+                view.Sort(view.Columns["Address"], System.ComponentModel.ListSortDirection.Descending);
+                object[] before = grid.Rows.Cast<DataRow>().Select(r => r["Write"]).ToArray();
+                t.GetMethod("ParaDataGridView_CellMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(import, new object[] { view,
+                    new System.Windows.Forms.DataGridViewCellMouseEventArgs(0, 0, 0, 0, new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 0, 0, 0)) });
+                Assert.Equal(before[1], grid.Rows[1]["Write"]);
+                Assert.NotEqual(before[3], grid.Rows[3]["Write"]);
             }
         }
 
