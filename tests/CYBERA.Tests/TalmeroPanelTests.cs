@@ -73,6 +73,7 @@ namespace CYBERA.Tests
             byte[] data = null;
             Assert.Equal(MSG_RESULT.MSG_OK, Wait(() => talmero.WriteParaValueResponse(PORT, ADR, out _, out _, out _, out data, out _, Next)));
             Assert.Equal(-77, BitConverter.ToInt32(data, 0));
+            Assert.Equal(4, data.Length);                               // the echoed value only, nothing past the payload
 
             talmero.ReadParaValue(PORT, ADR, false, false, offset);
             Assert.Equal(MSG_RESULT.MSG_OK, Wait(() => talmero.ReadParaValue(PORT, ADR, out _, out _, out _, out data, out _, Next)));
