@@ -37,7 +37,7 @@ namespace CYBERA.Tests
         [Fact]
         public void ConnectionsWindowListsTalmeroPd16AndPd32DevicesAndSeesALostOne()
         {
-            StandIn("start /dev/ttyUSB40 talmero adr=2 name=SP01100 -- /dev/ttyUSB41 pd16 adr=0 id=1234 fw=105 -- /dev/ttyUSB42 pd32 adr=35");
+            StandIn("start /dev/ttyUSB40 talmero adr=2 name=SP01100 -- /dev/ttyUSB41 pd16 adr=0 id=1234 fw=105 -- /dev/ttyUSB42 pd32 adr=35 -- /dev/ttyUSB43 pd16 adr=0 id=1234 fw=0");   // firmware 0 is read once, the scan goes on
             try
             {
                 Settings.Instance.UserLevel = USERLEVEL_E.UL_BASIC;
@@ -45,7 +45,7 @@ namespace CYBERA.Tests
                 Devices devices = Devices.Instance;
                 Form_Main main = new Form_Main(new string[0]);
                 main.Show();
-                Pump(main, () => devices.devices.Count(d => d.port.StartsWith("/dev/ttyUSB4") && d.connected) == 3, 60);   // found and pinged
+                Pump(main, () => devices.devices.Count(d => d.port.StartsWith("/dev/ttyUSB4") && d.connected) == 4, 60);   // found and pinged
 
                 Device talmero = devices.GetDeviceInfo("/dev/ttyUSB40", 2);
                 Device pd16 = devices.GetDeviceInfo("/dev/ttyUSB41", 0);
@@ -54,6 +54,7 @@ namespace CYBERA.Tests
                 Assert.Equal("SP01100", talmero.name);
                 Assert.Equal(PROTOCOL.PD16_232, pd16.protocolType);
                 Assert.Equal(1234010500u, pd16.akf);
+                Assert.Equal(1234000000u, devices.GetDeviceInfo("/dev/ttyUSB43", 0).akf);
                 Assert.Equal(PROTOCOL.PD32, pd32.protocolType);
                 Assert.Equal("SP01165", pd32.name);
 
