@@ -622,7 +622,7 @@ namespace CYBERA
                     }
                     else
                     {
-                        if (pair.Value.impDefaultImport)
+                        if (pair.Value.impDefaultImport && Form_UserSetting.UserLevelWritePermission(pair.Value.devAccessRights))
                         {
                             ParaDataGridView.Rows[ParameterTable.Rows.Count - 1].Cells[COL_DEF_IMPORT].Value = true;
                             ParaDataGridView.Rows[ParameterTable.Rows.Count - 1].Cells[COL_WRITE].Value = CheckState.Checked;
@@ -783,7 +783,7 @@ namespace CYBERA
                 StateString = (string)ParameterTable.Rows[parWrIdx][COL_STATUS];
                 write_diff_digits = (bool)ParameterTable.Rows[parWrIdx][COL_DIFF_DIGITS];
                 progressBar.Value = parWrIdx;
-                if ((value == CheckState.Checked) & (AddressString != "") && (StateString == ""))
+                if ((value == CheckState.Checked) & (AddressString != "") && (StateString == "") && Form_UserSetting.UserLevelWritePermission((UInt16)ParameterTable.Rows[parWrIdx][COL_PERM]))
                 {
                     process = true;
                     break;
