@@ -85,7 +85,7 @@ namespace CYBERA
 
                 foreach (KeyValuePair<int, PD16AKF.AkfParSet> entry in akfData.GetParameterSet())
                 {
-                    if(entry.Key <= 3 || akfData.GetProperties(entry.Key, 0x0200))
+                    if(entry.Key <= 3 || akfData.GetProperties(entry.Key, PD16AKF.AKF_FLAG.SAVE))
                     {
                         for (int i = 0; i < ParameterArray.Length; i++)
                         {

@@ -83,7 +83,7 @@ namespace CYBERA
                     {
                         if (ParameterArray[i].parData.DataType != DType.GroupHeadline && ParameterArray[i].parPD16_32.id == entry.Key)
                         {
-                            if(mcgData.GetProperties(entry.Key, 0x0010))
+                            if(mcgData.GetProperties(entry.Key, PD32MCG.MCG_FLAG.SIGNED))
                             {
                                 // show signed format if it is an signed type
                                 if(entry.Value.minValue >= Int16.MinValue && entry.Value.maxValue <= Int16.MaxValue)
@@ -101,7 +101,7 @@ namespace CYBERA
                             }
 
                             // Create parameter line and add file to the other file strings.
-                            if (entry.Key <= 1 || mcgData.GetProperties(entry.Key, 0x0200))
+                            if (entry.Key <= 1 || mcgData.GetProperties(entry.Key, PD32MCG.MCG_FLAG.SAVE))
                             {
                                 mprParamList.Add(entry.Key, entry.Value.parMod.ToString() + "\t" + entry.Value.parAdr.ToString() + "\t" + decimalPlaces.ToString());
 

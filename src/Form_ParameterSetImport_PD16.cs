@@ -425,7 +425,7 @@ namespace CYBERA
                     importEntry.impDefaultImport = false;
                     groupHeadline = par.parData.Name;
                 }
-                else if ((par.parData.ParAddr <= 3) || ((par.parPD16_32.akfFlags & 0x200) != 0))
+                else if ((par.parData.ParAddr <= 3) || ((par.parPD16_32.akfFlags & PD16AKF.AKF_FLAG.SAVE) != 0))
                 {
                     if (groupHeadline != null)
                     {
@@ -457,7 +457,7 @@ namespace CYBERA
                         devParIdx = par.grpSelectionIdx,
                         devParName = par.parData.Name,
                         devDataType = par.parData.DataType,
-                        devDefaultImport = (par.parPD16_32.akfFlags & 0x200) != 0,
+                        devDefaultImport = (par.parPD16_32.akfFlags & PD16AKF.AKF_FLAG.SAVE) != 0,
                         devEnums = par.parPD16_32.pd16Enums,
                         devParDigits = (int)par.parPD16_32.digits,
                         parImpCompState = ParImpCompare.ONLY_DEVICE
@@ -511,7 +511,7 @@ namespace CYBERA
                         imp2.impGrpHeader = imp.impGrpHeader;
                         imp2.impParAdr = imp.impParAdr;
                         imp2.impParDigits = imp.impParDigits;
-                        imp2.pd16Mode = akfData.GetProperties(imp.impParAdr, 8) ? PD16Protocol.PD16.MODE_32BIT : PD16Protocol.PD16.MODE_16BIT;
+                        imp2.pd16Mode = akfData.GetProperties(imp.impParAdr, PD16AKF.AKF_FLAG.BIT32) ? PD16Protocol.PD16.MODE_32BIT : PD16Protocol.PD16.MODE_16BIT;
                         imp2.impDataType = imp2.devDataType;
                         imp2.impAccessRights = imp.impAccessRights;
                         Double value;

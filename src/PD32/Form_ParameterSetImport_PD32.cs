@@ -445,7 +445,7 @@ namespace CYBERA
             foreach (var parameter in this.ParameterArray)
             {
                 if (parameter == null) break;
-                if ((parameter.parPD16_32.parMod == 0) || ((parameter.parPD16_32.akfFlags & 0x0200) != 0))
+                if ((parameter.parPD16_32.parMod == 0) || ((parameter.parPD16_32.akfFlags & PD32MCG.MCG_FLAG.SAVE) != 0))
                 {
                     int key = parameter.parPD16_32.id;
                     if (this.importList.ContainsKey(key))

@@ -238,7 +238,7 @@ namespace CYBERA
                                                         string sVal;
                                                         akfData.Digits2Value(apfPar.Key, (uint)apfPar.Value.value, out val, out sVal);
 
-                                                        akfList.Add(akfPar.position, new AkfList(apfPar.Key, akfPar.name, sVal, (DType)DType.U32)); 
+                                                        akfList.Add(akfPar.position, new AkfList(apfPar.Key, akfPar.name, sVal, DType.U32)); 
                                                     }
                                                 }
 
