@@ -221,7 +221,6 @@ namespace CYBERA
                                         {
                                             if (akfData.ParameterCount() > 0)
                                             {
-                                                akfList.Clear();
 
                                                 akfList.Add(0, new AkfList(0, akfData.DeviceName, "", DType.GroupHeadline));
                                                 foreach (var grp in akfData.GetGroupList())
