@@ -1182,8 +1182,8 @@ namespace CYBERA
                             }
                             break;
                         case 2: // APPL: check options described in Firmware file name 
-                            if ((deviceInfo.ContainsKey("PROJECT_NAME") && (fwFile.fwProjectName == deviceInfo["PROJECT_NAME"])) || //Project name must be unique
-                                (deviceInfo.ContainsKey("PROJECT_NAME") && deviceInfo.ContainsKey("DEVICE_NAME") && (fwFile.fwDevice == deviceInfo["DEVICE_NAME"]) && (deviceInfo["DEVICE_NAME"] == deviceInfo["PROJECT_NAME"])))    //invalid Build-Cfg if PROJECT_NAME is missing!
+                            if (deviceInfo.ContainsKey("PROJECT_NAME") && ((fwFile.fwProjectName == deviceInfo["PROJECT_NAME"]) || //Project name must be unique
+                                (deviceInfo.ContainsKey("DEVICE_NAME") && (fwFile.fwDevice == deviceInfo["DEVICE_NAME"]) && (deviceInfo["DEVICE_NAME"] == deviceInfo["PROJECT_NAME"]))))    //invalid Build-Cfg if PROJECT_NAME is missing!
                             {
                                 btnStartFwUpdate.Enabled = true;
                             }
