@@ -902,7 +902,7 @@ namespace CYBERA
 				newSample.trigger = ((ts & TIMESTAMP_TRIGGER_BIT) != 0);
 				newSample.mode = (byte) sharedData.dataRecMode;
 				payloadIdx += sizeof(UInt32);
-				for (int ch = 0; ch < channels; payloadIdx += sizeof(UInt32), sample++, ch++)  // data values of selected channels, dotNET data types handle conversion
+				for (int ch = 0; ch < channels; payloadIdx += sizeof(UInt32), ch++)  // data values of selected channels, dotNET data types handle conversion
 				{
 					sampelChannel = GetSampledChannel(ch, sampleDataTypes );	// zero channel for undefined, device reported due to sampled channels data type mask
 					DType ST = (DType)((sampleDataTypes >> (4 * sampelChannel)) & (UInt32)15);

@@ -96,10 +96,8 @@ namespace CYBERA.StandIn
                 trigger = TRIGGER_STATE.TRG_STATE_STOP;
                 finished = false;
             }
-            // the program's parser counts each value of a row as a sample too
-            ushort count = (ushort)(n * (used.Count + 1));
             return new byte[] { (byte)mode, (byte)trigger, 0 }.Concat(BitConverter.GetBytes((ushort)used.Count))
-                .Concat(BitConverter.GetBytes((ushort)(BUFFER - n))).Concat(BitConverter.GetBytes(count)).Concat(BitConverter.GetBytes(types))
+                .Concat(BitConverter.GetBytes((ushort)(BUFFER - n))).Concat(BitConverter.GetBytes((ushort)n)).Concat(BitConverter.GetBytes(types))
                 .Concat(rows).ToArray();
         }
 

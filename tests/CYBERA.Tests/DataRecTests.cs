@@ -17,11 +17,11 @@ namespace CYBERA.Tests
             GC.SuppressFinalize(rec);
             typeof(Form_DataRec).GetField("sharedData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(rec, new SharedData());
             typeof(Form_DataRec).GetField("recordData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(rec, new List<RecDataSample>());
-            // channels in slots 0 (I32) and 2 (F32), two rows; the device counts rows x (channels + 1) as samples
+            // channels in slots 0 (I32) and 2 (F32), two rows (samples)
             List<byte> p = new List<byte> { (byte)DATA_REC_MODE.AUTO, 0, 0 };
             p.AddRange(BitConverter.GetBytes((ushort)2));
             p.AddRange(BitConverter.GetBytes((ushort)990));
-            p.AddRange(BitConverter.GetBytes((ushort)6));
+            p.AddRange(BitConverter.GetBytes((ushort)2));
             p.AddRange(BitConverter.GetBytes((uint)DType.I32 | (uint)DType.F32 << 8));
             p.AddRange(BitConverter.GetBytes(10u));
             p.AddRange(BitConverter.GetBytes(-5));
