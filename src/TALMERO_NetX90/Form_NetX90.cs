@@ -202,6 +202,9 @@ namespace CYBERA
 
         private void InitCyclicControls()
         {
+            this.comboBox_DevStatusByte.Items.Clear();          // filled again for the selected device
+            this.checkedListBox_PlcMode.Items.Clear();
+            this.checkedListBox_DevMode.Items.Clear();
             switch (this.simDevice)
             {
                 case SimDevice.SP01075:
@@ -242,6 +245,7 @@ namespace CYBERA
 
                     this.button_PlcConsoleMode.Text = "Console Mode";
                     this.button_PlcConsoleMode.Dock = DockStyle.Fill;
+                    this.button_PlcConsoleMode.Click -= new System.EventHandler(this.button_ConsoleMode_Click);     // once, whenever the device is selected
                     this.button_PlcConsoleMode.Click += new System.EventHandler(this.button_ConsoleMode_Click);
                     this.label_DevMessage.Text = "Message:";
                     this.label_DevMessage.Anchor = AnchorStyles.Left;
@@ -300,7 +304,14 @@ namespace CYBERA
 
                                 if (this.simMode == SimMode.SimDevice)
                                 {
-                                    SimulateDevice(netxRxData.talmero.src, netxRxData.talmero.dst, fbSP01075);
+                                    try
+                                    {
+                                        SimulateDevice(netxRxData.talmero.src, netxRxData.talmero.dst, fbSP01075);
+                                    }
+                                    catch (Exception ex) when (ex is FormatException || ex is OverflowException)
+                                    {
+                                        this.label_rawDeviceData.Text = ex.Message;     // a value box holds no number of the frame's size: no answer
+                                    }
                                 }
 
                             };
@@ -314,7 +325,14 @@ namespace CYBERA
 
                                 if (this.simMode == SimMode.SimDevice)
                                 {
-                                    SimulateDevice(netxRxData.talmero.src, netxRxData.talmero.dst, fbSP01262);
+                                    try
+                                    {
+                                        SimulateDevice(netxRxData.talmero.src, netxRxData.talmero.dst, fbSP01262);
+                                    }
+                                    catch (Exception ex) when (ex is FormatException || ex is OverflowException)
+                                    {
+                                        this.label_rawDeviceData.Text = ex.Message;     // a value box holds no number of the frame's size: no answer
+                                    }
                                 }
 
                             };
@@ -327,14 +345,22 @@ namespace CYBERA
             {
                 if (this.simMode == SimMode.SimNetX && this.simCycData)
                 {
-                    switch (this.simDevice)
+                    try
                     {
-                        case SimDevice.SP01075:
-                            SimulateNetX90_SP01075();
-                            break;
-                        case SimDevice.SP01262:
-                            SimulateNetX90_SP01262();
-                            break;
+                        switch (this.simDevice)
+                        {
+                            case SimDevice.SP01075:
+                                SimulateNetX90_SP01075();
+                                break;
+                            case SimDevice.SP01262:
+                                SimulateNetX90_SP01262();
+                                break;
+                        }
+                    }
+                    catch (Exception ex) when (ex is FormatException || ex is OverflowException)
+                    {
+                        this.label_rawPlcData.Text = ex.Message;        // a value box holds no number of the frame's size: nothing sent
+                        this.simToggleBit = !this.simToggleBit;         // the next frame sent keeps the toggle turning
                     }
 
                     this.simCycData = false;
@@ -389,7 +415,7 @@ namespace CYBERA
                             this.fbNetxSimDataSP01075.mode |= SP01075_PLC_MODE_OPERATING;
                             break;
                         case 2:
-                            this.fbNetxSimDataSP01075.control |= SP01075_CTRL_PAR_WRITE;
+                            this.fbNetxSimDataSP01075.control = SP01075_CTRL_PAR_WRITE;
                             break;
                         default:
                             break;

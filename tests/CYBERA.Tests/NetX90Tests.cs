@@ -1,3 +1,9 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using Xunit;
 
 namespace CYBERA.Tests
@@ -39,6 +45,67 @@ namespace CYBERA.Tests
                 Assert.True(talmero.ParseFieldBusdata(frame, out TalmeroProtocol.TALMERO_FIELDBUS_SP01075 plc));
                 Assert.Equal(10, plc.cycId);
                 Assert.Equal(TalmeroProtocol.CTRL_SET_VALUE, plc.control);
+            }
+        }
+
+        [Fact]
+        public void SimulationWindowWritesAParameterAfterADeviceChangeAndGoesOnAfterANonNumericValue()
+        {
+            const string PORT = "/dev/ttyUSB53", NETX = "/dev/ttyUSB54";
+            DetectionTests.StandIn("start " + PORT + " fieldbus role=device dev=sp01075 -- " + NETX + " fieldbus role=netx dev=sp01075 cycle=100");
+            try
+            {
+                Settings.Instance.UserLevel = USERLEVEL_E.UL_BASIC;
+                Form_Main main = new Form_Main(new[] { "netx90", "sp01262", "simnetx" });
+                main.Show();
+                Func<Func<bool>, bool> pump = done =>
+                {
+                    Stopwatch t = Stopwatch.StartNew();
+                    while (!done() && t.Elapsed.TotalSeconds < 10)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(5);
+                    }
+                    return done();
+                };
+                Assert.True(pump(() => main.MdiChildren.OfType<Form_NetX90>().Any()));
+                Form_NetX90 window = main.MdiChildren.OfType<Form_NetX90>().First();
+                Func<string, Control> control = name => (Control)typeof(Form_NetX90).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window);
+                Action send = () => typeof(Form_NetX90).GetMethod("button_Send_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { null, EventArgs.Empty });
+
+                ((ComboBox)control("comboBox_DeviceSelection")).SelectedIndex = 0;            // SP01262 -> SP01075: its three mode boxes only
+                CheckedListBox plcMode = (CheckedListBox)control("checkedListBox_PlcMode");
+                Assert.Equal(3, plcMode.Items.Count);
+                ((ComboBox)control("comboBox_ComDevice")).SelectedItem = PORT;
+                ((CheckBox)control("checkBox_ConnectDevice")).Checked = true;
+                typeof(Form_NetX90).GetMethod("checkBox_ConnectDevice_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { null, EventArgs.Empty });
+                plcMode.SetItemChecked(1, true);                                              // Parameter Mode
+                plcMode.SetItemChecked(2, true);                                              // Parameter Write
+                control("textBox_PlcParAdr").Text = "100";
+                control("textBox_PlcParValue").Text = "x";
+                send();
+                Assert.True(pump(() => control("label_rawPlcData").Text.Contains("format")));   // no number: nothing sent, said in the window
+
+                control("textBox_PlcParValue").Text = "7";
+                send();
+                Assert.True(pump(() => control("textBox_DevControl").Text != ""));
+                Assert.Equal("Parameter Write", control("textBox_DevControl").Text);
+                Assert.Equal("7", control("textBox_DevParValue").Text);
+
+                ((ComboBox)control("comboBox_ModeSelection")).SelectedIndex = 2;              // now the device, answering a NetX
+                ((ComboBox)control("comboBox_ComNetx")).SelectedItem = NETX;
+                ((CheckBox)control("checkBox_ConnectNetX")).Checked = true;
+                typeof(Form_NetX90).GetMethod("checkBox_ConnectNetX_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { null, EventArgs.Empty });
+                control("textBox_DevActCurrent").Text = "";                                   // being typed over
+                Assert.True(pump(() => control("label_rawDeviceData").Text.Contains("format")));
+                control("textBox_DevActCurrent").Text = "300";
+                Assert.True(pump(() => control("label_rawDeviceData").Text.StartsWith("-0B")));  // answered again
+                main.Close();
+            }
+            finally
+            {
+                DetectionTests.StandIn("stop " + PORT);
+                DetectionTests.StandIn("stop " + NETX);
             }
         }
     }
