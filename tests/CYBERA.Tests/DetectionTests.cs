@@ -24,7 +24,7 @@ namespace CYBERA.Tests
             Process.Start(new ProcessStartInfo("sh", Path.Combine(Root(), "stubs", "standin.sh") + " " + args) { UseShellExecute = false }).WaitForExit();
         }
 
-        static void Pump(Form_Main main, Func<bool> done, int seconds)
+        public static bool Pump(Form_Main main, Func<bool> done, int seconds)
         {
             Stopwatch t = Stopwatch.StartNew();
             while (!done() && t.Elapsed.TotalSeconds < seconds)
@@ -32,6 +32,7 @@ namespace CYBERA.Tests
                 Application.DoEvents();
                 Thread.Sleep(5);
             }
+            return done();
         }
 
         [Fact]

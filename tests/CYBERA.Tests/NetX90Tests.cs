@@ -1,8 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -58,36 +56,27 @@ namespace CYBERA.Tests
                 Settings.Instance.UserLevel = USERLEVEL_E.UL_BASIC;
                 Form_Main main = new Form_Main(new[] { "netx90", "sp01262", "simnetx" });
                 main.Show();
-                Func<Func<bool>, bool> pump = done =>
-                {
-                    Stopwatch t = Stopwatch.StartNew();
-                    while (!done() && t.Elapsed.TotalSeconds < 10)
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(5);
-                    }
-                    return done();
-                };
+                Func<Func<bool>, bool> pump = done => DetectionTests.Pump(main, done, 10);
                 Assert.True(pump(() => main.MdiChildren.OfType<Form_NetX90>().Any()));
                 Form_NetX90 window = main.MdiChildren.OfType<Form_NetX90>().First();
                 Func<string, Control> control = name => (Control)typeof(Form_NetX90).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window);
-                Action send = () => typeof(Form_NetX90).GetMethod("button_Send_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { null, EventArgs.Empty });
+                Action<string> click = handler => typeof(Form_NetX90).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { null, EventArgs.Empty });
 
                 ((ComboBox)control("comboBox_DeviceSelection")).SelectedIndex = 0;            // SP01262 -> SP01075: its three mode boxes only
                 CheckedListBox plcMode = (CheckedListBox)control("checkedListBox_PlcMode");
                 Assert.Equal(3, plcMode.Items.Count);
                 ((ComboBox)control("comboBox_ComDevice")).SelectedItem = PORT;
                 ((CheckBox)control("checkBox_ConnectDevice")).Checked = true;
-                typeof(Form_NetX90).GetMethod("checkBox_ConnectDevice_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { null, EventArgs.Empty });
+                click("checkBox_ConnectDevice_Click");
                 plcMode.SetItemChecked(1, true);                                              // Parameter Mode
                 plcMode.SetItemChecked(2, true);                                              // Parameter Write
                 control("textBox_PlcParAdr").Text = "100";
                 control("textBox_PlcParValue").Text = "x";
-                send();
+                click("button_Send_Click");
                 Assert.True(pump(() => control("label_rawPlcData").Text.Contains("format")));   // no number: nothing sent, said in the window
 
                 control("textBox_PlcParValue").Text = "7";
-                send();
+                click("button_Send_Click");
                 Assert.True(pump(() => control("textBox_DevControl").Text != ""));
                 Assert.Equal("Parameter Write", control("textBox_DevControl").Text);
                 Assert.Equal("7", control("textBox_DevParValue").Text);
@@ -95,7 +84,7 @@ namespace CYBERA.Tests
                 ((ComboBox)control("comboBox_ModeSelection")).SelectedIndex = 2;              // now the device, answering a NetX
                 ((ComboBox)control("comboBox_ComNetx")).SelectedItem = NETX;
                 ((CheckBox)control("checkBox_ConnectNetX")).Checked = true;
-                typeof(Form_NetX90).GetMethod("checkBox_ConnectNetX_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { null, EventArgs.Empty });
+                click("checkBox_ConnectNetX_Click");
                 control("textBox_DevActCurrent").Text = "";                                   // being typed over
                 Assert.True(pump(() => control("label_rawDeviceData").Text.Contains("format")));
                 control("textBox_DevActCurrent").Text = "300";
